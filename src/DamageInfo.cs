@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries one hit: the damage amount, the collider struck and the force to apply.
+/// </summary>
+public class DamageInfo{//伤害信息
+    public float damage;
+    public Collider hit;
+    public Vector3 force;
+
+    public DamageInfo(float d, Collider h, Vector3 f) {
+        damage = d;
+        hit = h;
+        force = f;
+    }
+}
