@@ -4,7 +4,7 @@ using UnityEngine.UI;
 [RequireComponent(typeof(Button))]
 public class ButtonClick : MonoBehaviour
 {
-    public Events EventId;
+    public VPGameEvent EventId;
     public AudioClip clickClip;
 
     Button btn;

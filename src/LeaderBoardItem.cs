@@ -39,13 +39,13 @@ public class LeaderBoardItem : MonoBehaviour
     {
         // The listeners exist only while the row is enabled, so a disabled row misses updates
         // until Init is called again.
-        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener<PlayFabPlayerInfo>(EventIdManager.On_OnLeaderboardPlayerInfoChanged, OnPlayerInfoChanged);
-        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener<string, int>(EventIdManager.On_OnPlayFabHeadDownloadSuccess, OnPlayerHeadLoadSuccess);
+        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener<PlayFabPlayerInfo>(EventStringEnum.OnLeaderboardPlayerInfoChanged, OnPlayerInfoChanged);
+        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener<string, int>(EventStringEnum.OnPlayFabHeadDownloadSuccess, OnPlayerHeadLoadSuccess);
     }
     void OnDisable()
     {
-        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener<PlayFabPlayerInfo>(EventIdManager.On_OnLeaderboardPlayerInfoChanged, OnPlayerInfoChanged);
-        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener<string, int>(EventIdManager.On_OnPlayFabHeadDownloadSuccess, OnPlayerHeadLoadSuccess);
+        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener<PlayFabPlayerInfo>(EventStringEnum.OnLeaderboardPlayerInfoChanged, OnPlayerInfoChanged);
+        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener<string, int>(EventStringEnum.OnPlayFabHeadDownloadSuccess, OnPlayerHeadLoadSuccess);
     }
     public void Init(PlayFabPlayerInfo pfpi, int _rank)
     {

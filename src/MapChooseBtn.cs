@@ -41,7 +41,7 @@ public class MapChooseBtn : MonoBehaviour
     {
         // Every tile listens for this event, including this one, so selection and lock state
         // update through the event.
-        EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent<string>(EventIdManager.On_OnSelectedMapChanged, _mapName);
+        EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent<string>(EventStringEnum.OnSelectedMapChanged, _mapName);
     }
     void OnSelectedMapChanged(string mapName)
     {
@@ -52,14 +52,14 @@ public class MapChooseBtn : MonoBehaviour
     }
     void OnEnable()
     {
-        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener(EventIdManager.On_OnUnlockMapByCost, CheckIsLocked);
-        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener<string>(EventIdManager.On_OnSelectedMapChanged, OnSelectedMapChanged);
+        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener(EventStringEnum.OnUnlockMapByMoney, CheckIsLocked);
+        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener<string>(EventStringEnum.OnSelectedMapChanged, OnSelectedMapChanged);
 
     }
     void OnDisable()
     {
-        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener(EventIdManager.On_OnUnlockMapByCost, CheckIsLocked);
-        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener<string>(EventIdManager.On_OnSelectedMapChanged, OnSelectedMapChanged);
+        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener(EventStringEnum.OnUnlockMapByMoney, CheckIsLocked);
+        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener<string>(EventStringEnum.OnSelectedMapChanged, OnSelectedMapChanged);
     }
     /// <summary>
     /// Also runs on any cost unlock, so the lock icon follows the current unlock state.
@@ -79,7 +79,7 @@ public class MapChooseBtn : MonoBehaviour
         // change.
         if (_isSelected)
         {
-            EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent<string, int, bool>(EventIdManager.ON_CHOOSE_MAP_EVENT, _mapName, mapIndex, _isLocked);
+            EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent<string, int, bool>(EventStringEnum.OnChooseMap, _mapName, mapIndex, _isLocked);
         }
     }
     void Update()

@@ -358,16 +358,16 @@ public class MapChoosePlane :  UIBaseWindow , EventListener
     }
     public void RegisterEvent()
     {
-        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener<string,int,bool>(EventIdManager.ON_CHOOSE_MAP_EVENT, OnChooseMapEvent);
-        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener(EventIdManager.On_OnSelfInfoChanged, InitSelfInfo);
-        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener(EventIdManager.On_HighlyRecommentedData_DownLoad, ShowHighRecommentedOnEnable);
+        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener<string,int,bool>(EventStringEnum.OnChooseMap, OnChooseMapEvent);
+        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener(EventStringEnum.OnSelfInfoChanged, InitSelfInfo);
+        EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener(EventStringEnum.OnHighlyRecommentedDataDownload, ShowHighRecommentedOnEnable);
 
     }
     public void UnRegisterEvent()
     {
-        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener<string, int, bool> (EventIdManager.ON_CHOOSE_MAP_EVENT, OnChooseMapEvent);
-        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener(EventIdManager.On_OnSelfInfoChanged, InitSelfInfo);
-        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener(EventIdManager.On_HighlyRecommentedData_DownLoad, ShowHighRecommentedOnEnable);
+        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener<string, int, bool> (EventStringEnum.OnChooseMap, OnChooseMapEvent);
+        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener(EventStringEnum.OnSelfInfoChanged, InitSelfInfo);
+        EventDispatcher.GetInstance().GetEventManagerInstance.RemoveEventListener(EventStringEnum.OnHighlyRecommentedDataDownload, ShowHighRecommentedOnEnable);
 
     }
 
