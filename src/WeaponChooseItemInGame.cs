@@ -23,7 +23,7 @@ public class WeaponChooseItemInGame : MonoBehaviour
         _equipBtn = GameUtility.FindDeepChild<Button>(this.gameObject, "Button_Buy");
         _weaponNameTxt = GameUtility.FindDeepChild<Text>(this.gameObject, "Text_WeaponName");
         _buyTipsAndPriceImg = GameUtility.FindDeepChild<Image>(this.gameObject, "Image_CostMoney");
-        EventTriggerListener.OnClickAddListener<bool>(_equipBtn, OnClickEquipBuy);
+        EventTriggerListener.OnClickAddListener<bool>(_equipBtn, OnClickEquipBuy, false);
     }
 
     void OnEnable()

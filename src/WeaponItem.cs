@@ -51,4 +51,5 @@ public class WeaponItem : ScriptableObject
     /// This is the price of The gun
     /// </summary>
     public float uPrice = 1.99f;
+    public bool isPriceAppType; // set on the asset: the in-game picker then shows the price through PlayFabAB
 }

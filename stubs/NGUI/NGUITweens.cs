@@ -23,7 +23,8 @@ public abstract class UITweener : MonoBehaviour
 
     protected static T Begin<T>(GameObject go, float duration) where T : UITweener
     {
-        T comp = go.GetComponent<T>() ?? go.AddComponent<T>();
+        T comp = go.GetComponent<T>();
+        if (comp == null) comp = go.AddComponent<T>();
         comp.duration = duration;
         comp.factor = 0;
         comp.enabled = true;

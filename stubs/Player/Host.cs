@@ -22,6 +22,8 @@ public partial class Host
     static readonly string[] Level = { "Scenes/Level" };
 
     static Dictionary<FieldInfo, object> initialStatics;
+    static Dictionary<System.Collections.IList, object[]> initialLists;
+    static Dictionary<System.Collections.IDictionary, System.Collections.DictionaryEntry[]> initialMaps;
 
     public Host(Action<string> output)
     {
@@ -35,11 +37,21 @@ public partial class Host
     // process meet a fresh game, as a new launch does.
     static void ResetStatics()
     {
-        IEnumerable<FieldInfo> fields = typeof(EngineLoop).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+        FieldInfo[] statics = typeof(EngineLoop).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
             .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            .Where(f => !f.IsLiteral && !f.IsInitOnly);
-        if (initialStatics == null) { initialStatics = fields.ToDictionary(f => f, f => f.GetValue(null)); return; }
+            .Where(f => !f.IsLiteral).ToArray();
+        if (initialStatics == null)
+        {
+            initialStatics = statics.Where(f => !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+            initialLists = statics.Where(f => f.IsInitOnly).Select(f => f.GetValue(null)).OfType<System.Collections.IList>().Distinct()
+                .ToDictionary(l => l, l => l.Cast<object>().ToArray());
+            initialMaps = statics.Where(f => f.IsInitOnly).Select(f => f.GetValue(null)).OfType<System.Collections.IDictionary>().Distinct()
+                .ToDictionary(d => d, d => d.Cast<System.Collections.DictionaryEntry>().ToArray());
+            return;
+        }
         foreach (var pair in initialStatics) pair.Key.SetValue(null, pair.Value);
+        foreach (var pair in initialLists) { pair.Key.Clear(); foreach (object o in pair.Value) pair.Key.Add(o); }
+        foreach (var pair in initialMaps) { pair.Key.Clear(); foreach (var e in pair.Value) pair.Key.Add(e.Key, e.Value); }
     }
 
     public void Start() => EngineLoop.LoadSceneNow("Splash");
@@ -80,14 +92,14 @@ public partial class Host
             case "slide": Find(args[0]).GetComponent<Slider>().value = float.Parse(args[1], CultureInfo.InvariantCulture); break;
             case "send": Find(args[0]).SendMessage(args[1], string.Join(" ", args.Skip(2))); break;
             case "pause": EngineLoop.Pause(args[0] != "off"); break;
-            default: Level(words[0], args); break;
+            default: OtherCommand(words[0], args); break;
         }
         EngineLoop.Tick();
     }
 
     partial void LevelCommand(string verb, string[] args, ref bool known);
 
-    void Level(string verb, string[] args)
+    void OtherCommand(string verb, string[] args)
     {
         bool known = false;
         LevelCommand(verb, args, ref known);

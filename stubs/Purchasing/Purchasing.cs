@@ -9,8 +9,8 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable }
     public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, PaymentDeclined, Unknown }
+    public enum InitializationFailureReason { NoProductsAvailable }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
 
     public interface IExtensionProvider { }
     public interface IStoreController { void InitiatePurchase(string productId); }
@@ -26,8 +26,7 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; }
-        public ProductType type { get; }
-        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        internal ProductDefinition(string id) { this.id = id; }
     }
 
     public class Product
@@ -53,9 +52,9 @@ namespace UnityEngine.Purchasing
 
     public class ConfigurationBuilder
     {
-        internal readonly Dictionary<string, ProductType> products = new Dictionary<string, ProductType>();
+        internal readonly HashSet<string> products = new HashSet<string>();
         public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { products[id] = type; return this; }
+        public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(id); return this; }
     }
 
     public static class UnityPurchasing
@@ -63,15 +62,14 @@ namespace UnityEngine.Purchasing
         class Store : IStoreController, IExtensionProvider
         {
             public IStoreListener listener;
-            public Dictionary<string, ProductType> products;
+            public HashSet<string> products;
 
             public void InitiatePurchase(string productId)
             {
                 EngineLoop.Post(() =>
                 {
-                    var known = products.TryGetValue(productId, out var type);
-                    var p = new Product(new ProductDefinition(productId, type));
-                    if (!known) { listener.OnPurchaseFailed(p, PurchaseFailureReason.ProductUnavailable); return; }
+                    var p = new Product(new ProductDefinition(productId));
+                    if (!products.Contains(productId)) { listener.OnPurchaseFailed(p, PurchaseFailureReason.ProductUnavailable); return; }
                     if (!StandardPurchasingModule.TestPays)
                     {
                         EngineLoop.Log("[Store] purchase of " + productId + " not paid");
@@ -90,7 +88,7 @@ namespace UnityEngine.Purchasing
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            var store = new Store { listener = listener, products = new Dictionary<string, ProductType>(builder.products) };
+            var store = new Store { listener = listener, products = new HashSet<string>(builder.products) };
             EngineLoop.Post(() =>
             {
                 if (store.products.Count == 0) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);

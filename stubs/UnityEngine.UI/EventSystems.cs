@@ -48,13 +48,14 @@ namespace UnityEngine.EventSystems
         IPointerEnterHandler, IPointerExitHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public class TriggerEvent : UnityEvent<BaseEventData> { }
+        [Serializable]
         public class Entry
         {
             public EventTriggerType eventID = EventTriggerType.PointerClick;
             public TriggerEvent callback = new TriggerEvent();
         }
 
-        List<Entry> m_Delegates;
+        [SerializeField] List<Entry> m_Delegates;
         public List<Entry> triggers { get { return m_Delegates ??= new List<Entry>(); } set { m_Delegates = value; } }
 
         void Execute(EventTriggerType id, BaseEventData eventData)
@@ -79,8 +80,6 @@ namespace UnityEngine.EventSystems
 
         protected virtual void OnEnable() { current = this; }
 
-        public GameObject currentSelectedGameObject { get { return selected != null ? selected.gameObject : null; } }
-
         internal static void SetSelected(Selectable s)
         {
             if (selected == s) return;
@@ -97,7 +96,7 @@ namespace UnityEngine.EventSystems
             return found;
         }
 
-        static GameObject Route<T>(GameObject go, Action<T> send) where T : class
+        static void Route<T>(GameObject go, Action<T> send) where T : class
         {
             for (Transform t = go.transform; t != null; t = t.parent)
             {
@@ -108,9 +107,8 @@ namespace UnityEngine.EventSystems
                     try { send(h); }
                     catch (Exception e) { Debug.LogException(e); }
                 }
-                return t.gameObject;
+                return;
             }
-            return null;
         }
 
         static PointerEventData Data(GameObject go)

@@ -137,6 +137,8 @@ namespace UnityEngine
         {
             Time.Advance(FrameStep);
             Input.BeginFrame();
+            int answers;
+            lock (posted) answers = posted.Count;
             RunStarts();
             CallAll("FixedUpdate");
             CallAll("Update");
@@ -155,9 +157,7 @@ namespace UnityEngine
                 try { keep = step(); } catch (Exception e) { Debug.LogException(e); keep = false; }
                 if (!keep) updaters.Remove(step);
             }
-            int count;
-            lock (posted) count = posted.Count;
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i < answers; i++)
             {
                 Action a;
                 lock (posted) a = posted.Dequeue();

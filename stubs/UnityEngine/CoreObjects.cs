@@ -109,11 +109,11 @@ namespace UnityEngine
         public Transform transform { get; internal set; }
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] components) : this(name, false)
+        public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform)))
         {
             EngineLoop.AddRoot(this);
             EngineLoop.RefreshActivation(this);
-            foreach (Type t in components) AddComponent(t);
+            foreach (Type t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
         }
         internal GameObject(string name, bool rect)
         {

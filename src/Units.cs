@@ -1,0 +1,5 @@
+// Units shown after amounts.
+public class Units
+{
+    public const string Coins = " Coins";
+}
