@@ -56,7 +56,7 @@ namespace UnityEngine
         public static void LogError(object message) => Write("Error", message);
         public static void LogError(object message, Object context) => Write("Error", message);
         public static void LogErrorFormat(string format, params object[] args) => Write("Error", string.Format(format, args));
-        public static void LogException(Exception e) => Write("Exception", $"{e.GetType().Name}: {e.Message}\n{e.StackTrace?.Split('\n').FirstOrDefault()?.Trim()}");
+        public static void LogException(Exception e) => Write("Exception", $"{e.GetType().Name}: {e.Message}\n{(Environment.GetEnvironmentVariable("GAME_TRACE") != null ? e.ToString() : e.StackTrace?.Split('\n').FirstOrDefault()?.Trim())}");
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
     }
