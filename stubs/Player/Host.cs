@@ -43,7 +43,7 @@ public partial class Host
         if (initialStatics == null)
         {
             initialStatics = statics.Where(f => !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
-            initialLists = statics.Where(f => f.IsInitOnly).Select(f => f.GetValue(null)).OfType<System.Collections.IList>().Distinct()
+            initialLists = statics.Where(f => f.IsInitOnly).Select(f => f.GetValue(null)).OfType<System.Collections.IList>().Where(l => !l.IsFixedSize).Distinct()
                 .ToDictionary(l => l, l => l.Cast<object>().ToArray());
             initialMaps = statics.Where(f => f.IsInitOnly).Select(f => f.GetValue(null)).OfType<System.Collections.IDictionary>().Distinct()
                 .ToDictionary(d => d, d => d.Cast<System.Collections.DictionaryEntry>().ToArray());
@@ -92,6 +92,7 @@ public partial class Host
             case "slide": Find(args[0]).GetComponent<Slider>().value = float.Parse(args[1], CultureInfo.InvariantCulture); break;
             case "send": Find(args[0]).SendMessage(args[1], string.Join(" ", args.Skip(2))); break;
             case "pause": EngineLoop.Pause(args[0] != "off"); break;
+            case "push": UIMainController.GetInstance().Push(Enum.Parse<UIType>(rest)); break;
             default: OtherCommand(words[0], args); break;
         }
         EngineLoop.Tick();
