@@ -158,6 +158,11 @@ public class LeaderBoard : UIBaseWindow
         OnClickHeadShotBtn();
     }
 
+    public override void OnWindowEnable()
+    {
+        OnEnableChooseHeadShot();
+    }
+
     /// <summary>
     /// Only the selected tab is redrawn and has its guard cleared. The other tab's flag remains set
     /// until that tab is chosen when new data arrives.

@@ -75,6 +75,11 @@ public class SelfProfile : UIBaseWindow
         SureNameInput();
     }
 
+    public override void OnWindowEnable()
+    {
+        OnPlaneEnable();
+    }
+
     public void OnPlaneEnable()
     {
         UpdateSelfInfo();

@@ -1,6 +1,7 @@
-// Stand-in for the PlayFab client API (PlayFab.PlayFabClientAPI): the game's server. State lives in playfab.json under GAME_SERVER_DIR; answers come on a later frame.
+// Stand-in for the PlayFab client API (PlayFab.PlayFabClientAPI): the game's server. State lives in playfab.json under GAME_SERVER_DIR; answers come on a later frame (GAME_SERVER_DELAY seconds later if set).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -36,7 +37,7 @@ namespace PlayFab
 
         static void Call<T>(string api, Func<State, T> work, Action<T> ok, Action<PlayFabError> err, bool needsLogin = true)
         {
-            EngineLoop.Post(() =>
+            Action answer = () =>
             {
                 T result;
                 try
@@ -54,7 +55,10 @@ namespace PlayFab
                     return;
                 }
                 ok?.Invoke(result);
-            });
+            };
+            float at = Time.realtimeSinceStartup + float.Parse(Env("GAME_SERVER_DELAY", "0"), CultureInfo.InvariantCulture);
+            if (at <= Time.realtimeSinceStartup) EngineLoop.Post(answer);
+            else EngineLoop.AddUpdater(() => { if (Time.realtimeSinceStartup < at) return true; answer(); return false; });
         }
 
         static Account Find(State s, string id) => s.Accounts.Find(a => a.Id == id) ?? throw new Fail(PlayFabErrorCode.AccountNotFound, "Account not found: " + id);

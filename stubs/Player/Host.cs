@@ -12,6 +12,7 @@ using UnityEngine.UI;
 
 public partial class Host
 {
+    static readonly string[] Level = { "Scenes/Level" };
     // The scene table: the root views of src/Resources that each scene instantiates.
     public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
     {
@@ -19,7 +20,6 @@ public partial class Host
         ["Start"] = new[] { "Scenes/UIRoot", "Scenes/UIMainController", "Scenes/GameUtility" },
         ["cs1"] = Level, ["cs2"] = Level, ["cs3"] = Level, ["cs4"] = Level, ["cs5"] = Level, ["cs6"] = Level, ["cs7"] = Level,
     };
-    static readonly string[] Level = { "Scenes/Level" };
 
     static Dictionary<FieldInfo, object> initialStatics;
     static Dictionary<System.Collections.IList, object[]> initialLists;
@@ -54,7 +54,9 @@ public partial class Host
         foreach (var pair in initialMaps) { pair.Key.Clear(); foreach (var e in pair.Value) pair.Key.Add(e.Key, e.Value); }
     }
 
-    public void Start() => EngineLoop.LoadSceneNow("Splash");
+    partial void StartServices();
+
+    public void Start() { StartServices(); EngineLoop.LoadSceneNow("Splash"); }
 
     public void Stop() => PlayerPrefs.Save();
 

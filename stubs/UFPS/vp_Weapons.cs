@@ -182,7 +182,7 @@ public class vp_Explosion : MonoBehaviour
         if (m_Exploded) return;
         m_Exploded = true;
         foreach (var c in Physics.OverlapSphere(transform.position, Radius))
-            Health.DamageTarget(c.gameObject, (1 - Vector3.Distance(transform.position, c.transform.position) / Radius) * Damage);
+            Health.DamageTarget(c.gameObject, Mathf.Max(0, 1 - Vector3.Distance(transform.position, c.transform.position) / Radius) * Damage);
         Destroy(gameObject);
     }
 }

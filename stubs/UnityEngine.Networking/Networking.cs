@@ -1,4 +1,5 @@
 // Stand-in for the engine's WWW, UnityWebRequest with its download handlers, and JsonUtility.ToJson: http via HttpClient on a worker, file:/// from disk, done on a later frame.
+// While a fetch is pending a frame lasts up to 1/50 s of real time, so game time does not outrun the answer; textures take the file's name.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,7 +39,7 @@ namespace UnityEngine
         {
             get
             {
-                var t = new Texture2D(8, 8);
+                var t = new Texture2D(8, 8) { name = fetch.Name };
                 if (!t.LoadImage(bytes)) { t.width = 8; t.height = 8; }
                 return t;
             }
@@ -55,9 +56,11 @@ namespace UnityEngine.Networking
         public byte[] data;
         public string error;
         public bool network, done;
+        public readonly string Name;
 
         public Fetch(string url, string method, byte[] body, Dictionary<string, string> headers, Action<Fetch> onDone)
         {
+            Name = Path.GetFileNameWithoutExtension(Uri.UnescapeDataString(url.Split('?')[0]));
             var work = Task.Run(async () =>
             {
                 try
@@ -88,7 +91,7 @@ namespace UnityEngine.Networking
             });
             EngineLoop.AddUpdater(() =>
             {
-                if (!work.IsCompleted) return true;
+                if (!work.Wait(TimeSpan.FromSeconds(EngineLoop.FrameStep))) return true;
                 done = true;
                 onDone?.Invoke(this);
                 return false;
@@ -99,6 +102,7 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         public byte[] data { get; internal set; }
+        internal string name;
     }
 
     public class DownloadHandlerTexture : DownloadHandler
@@ -109,7 +113,7 @@ namespace UnityEngine.Networking
         {
             get
             {
-                if (tex == null && data != null) { var t = new Texture2D(8, 8); if (t.LoadImage(data)) tex = t; }
+                if (tex == null && data != null) { var t = new Texture2D(8, 8) { name = name }; if (t.LoadImage(data)) tex = t; }
                 return tex;
             }
         }
@@ -139,7 +143,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation Send()
         {
             if (fetch != null) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
-            fetch = new Fetch(url, "GET", null, null, f => { if (downloadHandler != null) downloadHandler.data = f.data; });
+            fetch = new Fetch(url, "GET", null, null, f => { if (downloadHandler != null) { downloadHandler.data = f.data; downloadHandler.name = f.Name; } });
             return new UnityWebRequestAsyncOperation { fetch = fetch };
         }
     }
