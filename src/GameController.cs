@@ -379,6 +379,7 @@ public class GameController : MonoBehaviour, EventListener{
     void GameEndAdsDeal()
     {
         LoadingOnces.Instance.playTimes++;       
+        LoadingOnces.Instance.alreadyPlayTimes++;
     }
 
     void RateUsDeal()

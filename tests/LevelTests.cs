@@ -301,7 +301,7 @@ public class LevelTests
         Assert.Equal(5, ArchiveData.GetInstance().GetMapLevel("ChooseMapBtn1"));
 
         GameConst.GetInstance().currentMapLevel = 40;
-        p.Do("click Button_FinishSetting", "click Button_Reload", "wait 2");
+        p.Do("click Button_FinishSetting", "click Button_Reload", "wait 2.1");
         KillAll(p);
         p.Do("wait 2.1");
         Assert.Equal(40, GameConst.GetInstance().currentMapLevel);

@@ -137,15 +137,20 @@ public class OnlineTests
             Assert.Equal("4321", cloud["PlayerMoney"].ToString());
             Assert.Equal((v + 6).ToString(), cloud["SavedDataVersion"].ToString());
         }
-        using (var p = new Play(dir))
+        Environment.SetEnvironmentVariable("GAME_SERVER_DELAY", "3");
+        try
         {
+            using var p = new Play(dir);
             Save.SetLocalSavedVersion(v);
             Save.SetPlayerMoney(5);
-            p.Do("wait 3");
+            p.Do("wait 2.5");
+            Assert.Contains("Text_Num \"5\"", p.Screen);
+            p.Do("wait 5");
             Assert.Equal(4321, Save.GetPlayerMoney());
             Assert.Equal(v + 6, Save.GetLocalSavedVersion());
             Assert.Contains("Text_Num \"4321\"", p.Screen);
         }
+        finally { Environment.SetEnvironmentVariable("GAME_SERVER_DELAY", null); }
     }
 
     [Fact]

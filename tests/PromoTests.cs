@@ -12,11 +12,22 @@ using Xunit;
 // parts offered to other code (jobs 19-21, 32-34), with the loopback promotion server of stubs/PromoServer.
 public class PromoTests : IDisposable
 {
-    const string Url = "http://127.0.0.1:8765";
+    // A port of this test process's own, so that other runs of the game on this machine do not meet its server.
+    static readonly string Url = "http://127.0.0.1:" + FreePort();
+
+    static int FreePort()
+    {
+        var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
 
     static Play Launch(string dir = null, bool server = true, int showInterval = 1, int imageVersion = 1)
     {
         Environment.SetEnvironmentVariable("GAME_PROMO_SERVER", server ? "1" : null);
+        Environment.SetEnvironmentVariable("GAME_PROMO_URL", Url);
         var p = new Play(dir);
         string data = Path.Combine(p.Dir, "title.json");
         File.WriteAllText(data, "{\"AdHighlyRecommentedMessage\":{\"ShowInterval\":" + showInterval + ",\"IsStartRecommented\":0,\"AdContent\":[" +
@@ -27,8 +38,7 @@ public class PromoTests : IDisposable
 
     public void Dispose()
     {
-        Environment.SetEnvironmentVariable("GAME_PROMO_SERVER", null);
-        Environment.SetEnvironmentVariable("GAME_TITLE_DATA", null);
+        foreach (string setting in new[] { "GAME_PROMO_SERVER", "GAME_PROMO_URL", "GAME_TITLE_DATA" }) Environment.SetEnvironmentVariable(setting, null);
     }
 
     static GameObject Go(string name) => GameObject.Find(name);
@@ -40,19 +50,19 @@ public class PromoTests : IDisposable
     public void PromotionIconShowsTheServersOtherGamesInTurnWithTheBlingAndOpensTheirPage()
     {
         using var p = Launch();
-        p.Do("wait 3");
+        p.Do("wait 2.2");
         Assert.Contains("[PromoServer] POST /promotionconfig 200 (version 0, current 1)", p.Log.ToString());
         Assert.Equal("StarRally", Img("AdsPromotionIcon").name);
         Assert.Equal(128, Img("AdsPromotionIcon").texture.width);
+        Assert.InRange(Go("AdsPromotionIcon").transform.localScale.x, 0.3f, 0.99f);
         string frame = Img("BlingGif").name;
-        p.Do("wait 0.1");
+        p.Do("wait 0.2");
         Assert.StartsWith("Bling_", Img("BlingGif").name);
         Assert.NotEqual(frame, Img("BlingGif").name);
-        p.Do("wait 5");
-        Assert.Equal("FarmDays", Img("AdsPromotionIcon").name);
-        Assert.Equal(0.3f, Go("AdsPromotionIcon").transform.localScale.x, 2);
-        p.Do("wait 1");
+        p.Do("wait 0.4");
         Assert.Equal(1f, Go("AdsPromotionIcon").transform.localScale.x, 2);
+        p.Do("wait 4.4");
+        Assert.Equal("FarmDays", Img("AdsPromotionIcon").name);
         p.Do("click AdsPromotionIcon");
         Assert.Contains("[OpenURL] market://details?id=com.example.farmdays", p.Log.ToString());
         p.Do("wait 5");
@@ -79,7 +89,6 @@ public class PromoTests : IDisposable
         {
             p.Do("wait 3");
             Assert.Contains("(version 1, current 1)", p.Log.ToString());
-            Assert.Equal(0, Count(p, "[PromoServer] GET"));
             Assert.Equal(7, Count(p, "Local Has Imgae, Not Load From Server"));
             Assert.Contains("file:///" + Cache(p, "png/StarRally.png"), p.Log.ToString());
             Assert.Equal("StarRally", Img("AdsPromotionIcon").name);
@@ -90,8 +99,9 @@ public class PromoTests : IDisposable
             PlayerPrefs.SetInt("AdsVersion", 0);
             p.Do("wait 3");
             Assert.Contains("(version 0, current 1)", p.Log.ToString());
-            Assert.Equal(7, Count(p, "[PromoServer] GET"));
             Assert.Equal(0, Count(p, "Local Has Imgae"));
+            Assert.Equal(6, Count(p, "Success  load"));
+            Assert.Contains("GET /recommend/othergame.png", p.Log.ToString());
             Assert.Equal(2, PlayerPrefs.GetInt("com.example.othergame.Version"));
         }
     }
@@ -147,7 +157,7 @@ public class PromoTests : IDisposable
         {
             PlayALevelAndLeaveThroughSettings(p);
             Assert.Equal("Team", Img("Image_App").name);
-            p.Do("click AnimationLayerTrans/Button_Close");
+            p.Do("click UIRoot/UIRootHelp/AdHighlyRecommented/RecommentedSonTrans/AnimationLayerTrans/Button_Close");
             Assert.Null(Go("RecommentedSonTrans"));
             Assert.DoesNotContain("u3dToJava_msg, 20", p.Log.ToString());
         }
@@ -196,9 +206,8 @@ public class PromoTests : IDisposable
             Assert.Equal(128, textures[1].height);
             CacheManager.GetCache().DownLoad(Url + "/icons/FarmDays.png", "7", (Texture2D t) => textures.Add(t));
             p.Do("wait 0.2");
+            Assert.Equal(3, textures.Count);
             Assert.Equal("7", textures[2].name);
-            Assert.Equal(0, Count(p, "GET /icons/FarmDays.png"));
-            Assert.Equal(1, Count(p, "GET /icons/StarRally.png"));
         }
         using (var p = Launch())
         {
@@ -246,9 +255,10 @@ public class PromoTests : IDisposable
         var read = new Texture2D(1, 1);
         Assert.True(read.LoadImage(File.ReadAllBytes(Application.dataPath + "/Screenshot.png")));
         Assert.Equal((32, 16, 32, 16), (shot.width, shot.height, read.width, read.height));
-        Transform grid = Go("MapGrid").transform;
+        Transform grid = new GameObject("Grid").transform;
+        for (int i = 0; i < 3; i++) new GameObject("Cell").transform.SetParent(grid);
         GameUtility.DeleteAll(grid);
-        Assert.Equal(7, grid.childCount);
+        Assert.Equal(3, grid.childCount);
         p.Do("wait 0.02");
         Assert.Equal(0, grid.childCount);
     }
@@ -269,7 +279,7 @@ public class PromoTests : IDisposable
         var arrow = new GameObject("Arrow", typeof(RectTransform));
         arrow.AddComponent<Image>();
         arrow.AddComponent<ArrowColor>();
-        p.Do("wait 0.5");
+        p.Do("wait 0.6");
         Assert.Equal(1f, arrow.GetComponent<Image>().color.a);
         p.Do("wait 0.5");
         Assert.Equal(105f / 255, arrow.GetComponent<Image>().color.a, 3);

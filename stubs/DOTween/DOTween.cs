@@ -37,7 +37,6 @@ namespace DG.Tweening
         public Tweener SetEase(Ease e) { easeType = e; return this; }
         public Tweener SetLoops(int count, LoopType type) { loops = count; yoyo = type == LoopType.Yoyo; return this; }
         public Tweener Play() => this;
-        public void Kill() => Stop();
 
         internal static Tweener Go<T>(UnityEngine.Object target, float duration, Func<T> get, Action<T> set, Func<T, float, T> at)
         {
@@ -52,6 +51,9 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        // As in DOTween, Kill is an extension: on a tween that never started it does nothing.
+        public static void Kill(this Tweener t) => t?.Stop();
+
         public static Tweener DOScale(this Transform t, Vector3 end, float duration) =>
             Tweener.Go(t, duration, () => t.localScale, v => t.localScale = v, (a, p) => Vector3.LerpUnclamped(a, end, p));
 

@@ -27,7 +27,7 @@ namespace PlayFab
         class Fail : Exception { public PlayFabErrorCode Code; public Fail(PlayFabErrorCode c, string m) : base(m) { Code = c; } }
 
         static string _session;
-        static readonly JsonSerializerOptions Opt = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
+        static readonly JsonSerializerOptions Opt = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         static string Env(string k, string d) { var v = Environment.GetEnvironmentVariable(k); return string.IsNullOrEmpty(v) ? d : v; }
         static string StateFile => Path.Combine(Env("GAME_SERVER_DIR", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-server")), "playfab.json");

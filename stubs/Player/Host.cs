@@ -17,7 +17,7 @@ public partial class Host
     public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
     {
         ["Splash"] = new[] { "Scenes/Splash" },
-        ["Start"] = new[] { "Scenes/UIRoot", "Scenes/UIMainController", "Scenes/GameUtility" },
+        ["Start"] = new[] { "Scenes/UIRoot", "Scenes/UIMainController", "Scenes/UIGameController", "Scenes/GameUtility" },
         ["cs1"] = Level, ["cs2"] = Level, ["cs3"] = Level, ["cs4"] = Level, ["cs5"] = Level, ["cs6"] = Level, ["cs7"] = Level,
     };
 

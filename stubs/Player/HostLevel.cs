@@ -14,7 +14,7 @@ public partial class Host
         known = true;
         switch (verb)
         {
-            case "axis": ETCInput.SetAxis(args[0], Num(args[1])); break;
+            case "axis": ETCInput.SetAxis(string.Join(" ", args[..^1]), Num(args[^1])); break;
             case "damage": Health.DamageTarget(Find(args[0]), Num(args[1])); break;
             case "touch": Find(args[0]).SendMessage("OnTriggerEnter", Find(args[1]).GetComponent<Collider>()); break;
             case "fire":
@@ -42,7 +42,7 @@ public partial class Host
         if (go == null) return "status: no level, " + counts;
         var p = go.GetComponent<vp_PlayerEventHandler>();
         var w = go.GetComponent<vp_WeaponHandler>().CurrentWeapon;
-        string enemies = string.Join(", ", Object.FindObjectsOfType<Health>().Select(h => $"{h.name} at {h.transform.position} HP {h.health}/{h.maxHealth}"));
+        string enemies = string.Join(", ", Object.FindObjectsOfType<Health>().Select(h => $"{h.name} at {h.transform.position} HP {h.health:0.#}/{h.maxHealth}"));
         string pickups = string.Join(", ", Object.FindObjectsOfType<PickUpWeaponItem>().Select(i => $"{i.name} at {i.transform.position}"));
         return $"status: level {vp_GlobalEventReturn<int>.Send("GetCurrentLevel")}, time left {vp_GlobalEventReturn<int>.Send("GetTimeLeft")} s, enemies left {vp_GlobalEventReturn<string>.Send("GetEnemyInfo")}" +
             $"{(enemies.Length > 0 ? " [" + enemies + "]" : "")}{(pickups.Length > 0 ? ", pickups [" + pickups + "]" : "")}, player at {go.transform.position} turned {go.transform.eulerAngles.y:0.#}, health {go.GetComponent<vp_FPPlayerDamageHandler>().CurrentHealth}{(p.Dead.Active ? " (dead)" : "")}, " +

@@ -14,15 +14,16 @@ public class PromoServer
 {
     public static string Url => Environment.GetEnvironmentVariable("GAME_PROMO_URL") is string u && u.Length > 0 ? u.TrimEnd('/') : "http://127.0.0.1:8765";
     readonly HttpListener listener = new HttpListener();
-    readonly string root, url;
+    public readonly string Address;
+    readonly string root;
 
     static string Here([CallerFilePath] string src = "") => Path.GetDirectoryName(src);
 
     public PromoServer()
     {
-        url = Url;
+        Address = Url;
         root = Path.Combine(Here(), "www");
-        listener.Prefixes.Add(url + "/");
+        listener.Prefixes.Add(Address + "/");
         listener.Start();
         Task.Run(Serve);
     }
@@ -48,7 +49,7 @@ public class PromoServer
         {
             using var reader = new StreamReader(c.Request.InputStream);
             int asked = JsonDocument.Parse(reader.ReadToEnd()).RootElement.GetProperty("version").GetInt32();
-            var config = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "promotionconfig.json")).Replace("{GAME_PROMO_URL}", url)).RootElement;
+            var config = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "promotionconfig.json")).Replace("{GAME_PROMO_URL}", Address)).RootElement;
             int version = config.GetProperty("version").GetInt32();
             string text = asked == version ? $"{{\"version\":{version},\"itemlist\":[]}}" : config.GetRawText();
             note = $" (version {asked}, current {version})";
