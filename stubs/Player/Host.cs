@@ -106,6 +106,7 @@ public partial class Host
     {
         bool known = false;
         LevelCommand(verb, args, ref known);
+        if (!known) OnlineCommand(verb, args, ref known);
         if (!known) EngineLoop.Log($"unknown command: {verb}");
     }
 
