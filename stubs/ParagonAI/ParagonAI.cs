@@ -43,7 +43,6 @@ public class Health : MonoBehaviour
         health = 0;
         m_Dead = true;
         vp_GlobalEvent<Transform>.Send("EnemyDeath", transform);
-        GameManager.Instance.killEnemyNum++;
         var drops = WeaponManager.Instance.weapons.FindAll(w => !w.isGrenade);
         GameManager.Instance.CreatePickUpWeaponItem(transform.position, drops[Random.Range(0, drops.Count)].type.DisplayName);
         Destroy(gameObject);

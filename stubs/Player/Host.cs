@@ -58,7 +58,11 @@ public partial class Host
 
     public void Start() { StartServices(); EngineLoop.LoadSceneNow("Splash"); }
 
-    public void Stop() => PlayerPrefs.Save();
+    public void Stop()
+    {
+        EngineLoop.Shutdown();
+        PlayerPrefs.Save();
+    }
 
     public bool Quit => EngineLoop.QuitRequested;
 

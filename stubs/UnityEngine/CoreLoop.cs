@@ -332,9 +332,14 @@ namespace UnityEngine
             foreach (GameObject go in made) RefreshActivation(go);
         }
 
-        public static void Quit()
+        public static void Quit() => QuitRequested = true;
+
+        // What the engine does when the app closes: OnApplicationQuit, then every object goes,
+        // with its OnDisable and OnDestroy.
+        public static void Shutdown()
         {
             foreach (MonoBehaviour mb in behaviours.ToArray()) if (Live(mb)) Message(mb, "OnApplicationQuit", null, false);
+            foreach (GameObject root in roots.ToArray()) DestroyNow(root);
             QuitRequested = true;
         }
 
