@@ -1,4 +1,5 @@
-// Stand-in for gmTerminator, the Android bridge: logs each call; keeps gmst_keydown's handler for the host to fire.
+// Stand-in for gmTerminator, the Android bridge: logs each call; keeps the last gmst_keydown handler, as the
+// platform does (its debug key is never pressed here).
 using System;
 using System.Linq;
 using UnityEngine;

@@ -140,7 +140,9 @@ namespace PlayFab
             Call("UpdatePlayerStatistics", s =>
             {
                 var me = Me(s);
-                foreach (var u in r.Statistics) me.Stats[u.StatisticName] = u.Value;
+                // The title's boards named *_MaxNum keep the highest value sent.
+                foreach (var u in r.Statistics)
+                    me.Stats[u.StatisticName] = u.StatisticName.EndsWith("_MaxNum") && me.Stats.TryGetValue(u.StatisticName, out int old) ? Math.Max(old, u.Value) : u.Value;
                 return new UpdatePlayerStatisticsResult();
             }, ok, err);
         }

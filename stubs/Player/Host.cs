@@ -71,9 +71,14 @@ public partial class Host
         for (int i = 0, n = Math.Max(1, (int)Math.Round(seconds / EngineLoop.FrameStep)); i < n && !Quit; i++) EngineLoop.Tick();
     }
 
+    // A name or path; `name#n` is the n-th active object of that name, in the screen's order.
     public GameObject Find(string name)
     {
-        GameObject go = GameObject.Find(name);
+        string[] parts = name.Split('#');
+        GameObject go = parts.Length == 2
+            ? EngineLoop.SceneRoots().SelectMany(r => r.GetComponentsInChildren<Transform>()).Select(t => t.gameObject)
+                .Where(g => g.name == parts[0]).Skip(int.Parse(parts[1]) - 1).FirstOrDefault()
+            : GameObject.Find(name);
         if (go == null) throw new ArgumentException($"no active object {name}");
         return go;
     }
@@ -147,7 +152,7 @@ public partial class Host
             {
                 case Text text: parts.Add($"\"{text.text}\""); break;
                 case InputField input: parts.Add($"input \"{input.text}\""); break;
-                case Toggle toggle: parts.Add(toggle.isOn ? "[x]" : "[ ]"); break;
+                case Toggle toggle: parts.Add((toggle.isOn ? "[x]" : "[ ]") + (toggle.interactable ? "" : " (off)")); break;
                 case Slider slider: parts.Add($"slider {slider.value:0.##}"); break;
                 case Button button: parts.Add(button.interactable ? "button" : "button (off)"); break;
                 case Image image when image.sprite != null: parts.Add($"image {image.sprite.name}" + (image.fillAmount < 1 ? $" {image.fillAmount:P0}" : "")); break;

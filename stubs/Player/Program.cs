@@ -13,7 +13,7 @@ public static partial class Program
         {
             Console.WriteLine("> " + line);
             try { host.Command(line); }
-            catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException) { Console.WriteLine("! " + e.Message); }
+            catch (Exception e) { Console.WriteLine("! " + e.Message); }
         }
         host.Stop();
     }
