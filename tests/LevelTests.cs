@@ -5,19 +5,19 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The level (jobs 22-31): played through the host as a player would, from the menu or from a level
-// loaded with the menu's choice set.
+// The level (jobs 22-31): played through the host as a player would, from the menu.
 public class LevelTests
 {
+    // Map 1 reached up to the level, the level chosen from the menu's toggles, then Play.
     static Play Level(int level, Action before = null)
     {
         var p = new Play();
         p.Do("wait 3");
+        ArchiveData.GetInstance().SetMapLevel("ChooseMapBtn1", level);
         before?.Invoke();
-        GameConst.GetInstance().currentMapName = "ChooseMapBtn1";
-        GameConst.GetInstance().currentMapLevel = level;
-        SceneManager.LoadScene(GameConst.GetInstance().GetSceneName());
-        p.Do("wait 0.1");
+        p.Do("click Button_Play", "wait 0.5", "click ChooseMapBtn1", $"click Toggle_Map(Clone)#{level}", "click Button_Play");
+        while (SceneManager.GetActiveScene().name != "cs4") p.Do("wait 0.02");
+        p.Do("wait 0.08");
         return p;
     }
 

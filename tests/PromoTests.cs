@@ -251,6 +251,7 @@ public class PromoTests : IDisposable
         Assert.Equal(100, GameUtility.ConvertDateTimeInt(TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddSeconds(100)));
         Sprite s = GameUtility.TextureToSprite(new Texture2D(40, 20));
         Assert.Equal((new Rect(0, 0, 40, 20), Vector2.zero), (s.rect, s.pivot));
+        File.Delete(Application.dataPath + "/Screenshot.png");
         Texture2D shot = u.CaptureScreenshot2(new Rect(0, 0, 32, 16));
         var read = new Texture2D(1, 1);
         Assert.True(read.LoadImage(File.ReadAllBytes(Application.dataPath + "/Screenshot.png")));
@@ -302,6 +303,7 @@ public class PromoTests : IDisposable
         Transform[] marks = hit.GetComponentsInChildren<Transform>().Where(t => t.parent == hit.transform && t.gameObject.activeSelf).ToArray();
         Assert.Equal(5, marks.Length);
         Assert.All(marks, m => Assert.True(Math.Abs(m.localPosition.x) <= 0.4f && m.localScale.x >= 1f && m.localScale.x <= 1.5f));
+        Assert.True(marks.Select(m => m.localPosition).Distinct().Count() > 1);
 
         var ad = new GameObject("NativeAd", typeof(RectTransform));
         ad.SetActive(false);
