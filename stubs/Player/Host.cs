@@ -99,7 +99,10 @@ public partial class Host
             case "press": EventSystem.Press(Find(rest)); break;
             case "release": EventSystem.Release(Find(rest)); break;
             case "key": Input.Press(Enum.Parse<KeyCode>(rest, true)); break;
-            case "type": Find(args[0]).GetComponent<InputField>().text = rest.Substring(args[0].Length).Trim(); break;
+            case "type":
+                EventSystem.Click(Find(args[0]));
+                Find(args[0]).GetComponent<InputField>().text = rest.Substring(args[0].Length).Trim();
+                break;
             case "slide": Find(args[0]).GetComponent<Slider>().value = float.Parse(args[1], CultureInfo.InvariantCulture); break;
             case "send": Find(args[0]).SendMessage(args[1], string.Join(" ", args.Skip(2))); break;
             case "pause": EngineLoop.Pause(args[0] != "off"); break;
