@@ -1,5 +1,4 @@
 // Stand-in for PoolManager (PathologicalGames.SpawnPool): spawn reuses a despawned instance of the prefab, else instantiates under the pool; despawn deactivates and keeps it.
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -36,14 +35,6 @@ namespace PathologicalGames
                 return;
             }
             instance.gameObject.SetActive(false);
-        }
-
-        public void Despawn(Transform instance, float seconds) { StartCoroutine(DespawnLater(instance, seconds)); }
-
-        IEnumerator DespawnLater(Transform instance, float seconds)
-        {
-            yield return new WaitForSeconds(seconds);
-            if (m_Spawned.Contains(instance)) Despawn(instance);
         }
     }
 }

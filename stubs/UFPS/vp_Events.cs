@@ -18,8 +18,6 @@ static class vp_GlobalEventTable
 
 public static class vp_GlobalEvent
 {
-    public static void Register(string name, Action callback) { vp_GlobalEventTable.Add(name, callback); }
-    public static void Unregister(string name, Action callback) { vp_GlobalEventTable.Remove(name, callback); }
     public static void Send(string name) { vp_GlobalEventTable.Get<Action>(name)?.Invoke(); }
 }
 
@@ -30,46 +28,11 @@ public static class vp_GlobalEvent<T>
     public static void Send(string name, T a) { vp_GlobalEventTable.Get<Action<T>>(name)?.Invoke(a); }
 }
 
-public static class vp_GlobalEvent<T, U>
-{
-    public static void Register(string name, Action<T, U> callback) { vp_GlobalEventTable.Add(name, callback); }
-    public static void Unregister(string name, Action<T, U> callback) { vp_GlobalEventTable.Remove(name, callback); }
-    public static void Send(string name, T a, U b) { vp_GlobalEventTable.Get<Action<T, U>>(name)?.Invoke(a, b); }
-}
-
-public static class vp_GlobalEvent<T, U, V>
-{
-    public static void Register(string name, Action<T, U, V> callback) { vp_GlobalEventTable.Add(name, callback); }
-    public static void Unregister(string name, Action<T, U, V> callback) { vp_GlobalEventTable.Remove(name, callback); }
-    public static void Send(string name, T a, U b, V c) { vp_GlobalEventTable.Get<Action<T, U, V>>(name)?.Invoke(a, b, c); }
-}
-
 public static class vp_GlobalEventReturn<R>
 {
     public static void Register(string name, Func<R> callback) { vp_GlobalEventTable.Add(name, callback); }
     public static void Unregister(string name, Func<R> callback) { vp_GlobalEventTable.Remove(name, callback); }
     public static R Send(string name) { var f = vp_GlobalEventTable.Get<Func<R>>(name); return f == null ? default(R) : f(); }
-}
-
-public static class vp_GlobalEventReturn<T, R>
-{
-    public static void Register(string name, Func<T, R> callback) { vp_GlobalEventTable.Add(name, callback); }
-    public static void Unregister(string name, Func<T, R> callback) { vp_GlobalEventTable.Remove(name, callback); }
-    public static R Send(string name, T a) { var f = vp_GlobalEventTable.Get<Func<T, R>>(name); return f == null ? default(R) : f(a); }
-}
-
-public static class vp_GlobalEventReturn<T, U, R>
-{
-    public static void Register(string name, Func<T, U, R> callback) { vp_GlobalEventTable.Add(name, callback); }
-    public static void Unregister(string name, Func<T, U, R> callback) { vp_GlobalEventTable.Remove(name, callback); }
-    public static R Send(string name, T a, U b) { var f = vp_GlobalEventTable.Get<Func<T, U, R>>(name); return f == null ? default(R) : f(a, b); }
-}
-
-public static class vp_GlobalEventReturn<T, U, V, R>
-{
-    public static void Register(string name, Func<T, U, V, R> callback) { vp_GlobalEventTable.Add(name, callback); }
-    public static void Unregister(string name, Func<T, U, V, R> callback) { vp_GlobalEventTable.Remove(name, callback); }
-    public static R Send(string name, T a, U b, V c) { var f = vp_GlobalEventTable.Get<Func<T, U, V, R>>(name); return f == null ? default(R) : f(a, b, c); }
 }
 
 public static class vp_TimeUtility

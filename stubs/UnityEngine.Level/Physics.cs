@@ -1,4 +1,4 @@
-// Stand-in for the engine's physics queries (UnityEngine): colliders as spheres and axis-aligned boxes, ray, sphere and line casts and sphere overlap against the active colliders, layer masks.
+// Stand-in for the engine's physics queries (UnityEngine): colliders as axis-aligned boxes, ray, sphere and line casts and sphere overlap against the active colliders, layer masks.
 using System;
 using System.Collections.Generic;
 
@@ -17,13 +17,9 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider.transform;
     }
 
-    public partial class Collision
-    {
-        public Collider collider;
-    }
+    public partial class Collision { }
 
     public abstract partial class Collider : Component
     {
@@ -33,25 +29,12 @@ namespace UnityEngine
 
         internal Vector3 WorldCenter => transform.TransformPoint(center);
         internal abstract Vector3 HalfExtents { get; }
-        internal virtual bool IsSphere => false;
 
         // Distance along the ray (unit dir) where a sphere of radius r first touches this collider; no hit when it starts inside.
         internal bool Cast(Vector3 o, Vector3 d, float r, out float t, out Vector3 n)
         {
             Vector3 c = WorldCenter, h = HalfExtents;
             t = 0; n = Vector3.zero;
-            if (IsSphere)
-            {
-                float R = h.x + r;
-                Vector3 oc = o - c;
-                float b = Vector3.Dot(oc, d), q = oc.sqrMagnitude - R * R;
-                if (q <= 0) return false;
-                float disc = b * b - q;
-                if (disc < 0 || b > 0) return false;
-                t = -b - Mathf.Sqrt(disc);
-                n = (o + d * t - c).normalized;
-                return true;
-            }
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             int axis = 0;
             for (int i = 0; i < 3; i++)
@@ -75,7 +58,6 @@ namespace UnityEngine
         internal bool Overlaps(Vector3 p, float r)
         {
             Vector3 c = WorldCenter, h = HalfExtents;
-            if (IsSphere) return Vector3.Distance(p, c) <= h.x + r;
             Vector3 q = new Vector3(Mathf.Clamp(p.x, c.x - h.x, c.x + h.x), Mathf.Clamp(p.y, c.y - h.y, c.y + h.y), Mathf.Clamp(p.z, c.z - h.z, c.z + h.z));
             return Vector3.Distance(p, q) <= r;
         }
@@ -87,31 +69,6 @@ namespace UnityEngine
     {
         public Vector3 size = Vector3.one;
         internal override Vector3 HalfExtents => Abs(Vector3.Scale(size, transform.lossyScale)) / 2;
-    }
-
-    public partial class SphereCollider : Collider
-    {
-        public float radius = 0.5f;
-        internal override bool IsSphere => true;
-        internal override Vector3 HalfExtents
-        {
-            get { Vector3 s = Abs(transform.lossyScale); float R = radius * Math.Max(s.x, Math.Max(s.y, s.z)); return new Vector3(R, R, R); }
-        }
-    }
-
-    public partial class CapsuleCollider : Collider
-    {
-        public float radius = 0.5f, height = 2;
-        public int direction = 1;
-        internal override Vector3 HalfExtents
-        {
-            get
-            {
-                float l = Math.Max(height / 2, radius);
-                Vector3 e = direction == 0 ? new Vector3(l, radius, radius) : direction == 1 ? new Vector3(radius, l, radius) : new Vector3(radius, radius, l);
-                return Abs(Vector3.Scale(e, transform.lossyScale));
-            }
-        }
     }
 
     public static partial class Physics

@@ -25,7 +25,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate call) { calls.Add(call); }
         protected void Remove(Delegate call) { calls.RemoveAll(c => c.Equals(call)); }
-        public void RemoveAllListeners() { calls.Clear(); }
 
         protected Delegate[] RunPersistent()
         {
@@ -45,7 +44,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in RunPersistent()) a(arg0); }
     }
 }

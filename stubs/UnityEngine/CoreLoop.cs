@@ -288,9 +288,6 @@ namespace UnityEngine
             => invokes.Add(new InvokeEntry { Owner = owner, Name = name, At = Time.time + time, Repeat = repeat });
         internal static void CancelInvoke(MonoBehaviour owner, string name)
             => invokes.RemoveAll(e => e.Owner == (object)owner && (name == null || e.Name == name));
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-            => invokes.Any(e => e.Owner == (object)owner && (name == null || e.Name == name));
-
         internal static void RequestScene(string name, AsyncOperation op) { pendingScene = name; pendingSceneOp = op; }
 
         static void RunSceneLoad()

@@ -16,8 +16,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = EngineLoop.FrameStep;
-        public static float smoothDeltaTime => deltaTime;
         public static int frameCount { get; private set; }
         static float scale = 1f;
         public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
@@ -41,24 +39,15 @@ namespace UnityEngine
     public static partial class Debug
     {
         public static ILogger unityLogger { get; } = new Logger();
-        public static bool isDebugBuild => true;
         static void Write(string level, object message)
         {
             if (level != "Log") EngineLoop.ErrorCount += level == "Warning" ? 0 : 1;
             if (unityLogger.logEnabled) EngineLoop.Log($"[{level}] {message}");
         }
         public static void Log(object message) => Write("Log", message);
-        public static void Log(object message, Object context) => Write("Log", message);
-        public static void LogFormat(string format, params object[] args) => Write("Log", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning", message);
-        public static void LogWarning(object message, Object context) => Write("Warning", message);
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning", string.Format(format, args));
         public static void LogError(object message) => Write("Error", message);
-        public static void LogError(object message, Object context) => Write("Error", message);
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error", string.Format(format, args));
         public static void LogException(Exception e) => Write("Exception", $"{e.GetType().Name}: {e.Message}\n{(Environment.GetEnvironmentVariable("GAME_TRACE") != null ? e.ToString() : e.StackTrace?.Split('\n').FirstOrDefault()?.Trim())}");
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0) { }
     }
 
     // Kept in a file under persistentDataPath, written by Save (the host saves when it stops).
@@ -86,9 +75,7 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -141,11 +128,8 @@ namespace UnityEngine
             }
         }
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/');
-        public static string temporaryCachePath => Path.Combine(persistentDataPath, "tmp");
         public static SystemLanguage systemLanguage => Enum.TryParse(Setting("GAME_LANGUAGE", "English"), out SystemLanguage l) ? l : SystemLanguage.English;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
         public static int targetFrameRate { get; set; } = -1;
         public static void Quit() => EngineLoop.Quit();
         public static void OpenURL(string url) => EngineLoop.Log($"[OpenURL] {url}");
