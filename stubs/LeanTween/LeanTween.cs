@@ -69,8 +69,3 @@ public static class LeanAudio
         return source;
     }
 }
-
-namespace UnityEngine
-{
-    public partial class AudioClip { public float length { get; internal set; } }
-}
