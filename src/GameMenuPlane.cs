@@ -87,6 +87,7 @@ public class GameMenuPlane: UIBaseWindow {
 
     void OnRewardClicked()
     {
+        AdIronSourcesManager.instance.ShowRewardVideo(OnVideoCompleted);
     }
 
     void OnClickShowMapBtn()

@@ -182,8 +182,11 @@ public class PromoTests : IDisposable
         Assert.Equal("ShopSelected", Img("BtnShop").name);
         p.Do("click BtnMap", "wait 0.5");
         Assert.Equal(0f, Go("Map").GetComponent<RectTransform>().anchoredPosition.x, 1);
-        p.Do("send GameMenu ShowTips A notice");
-        Assert.Equal("A notice", Go("Tips").GetComponentInChildren<Text>().text);
+        p.Do("click RewardButton", "wait 1.5");
+        Assert.Contains("Ads: rewarded video shown", p.Log.ToString());
+        Assert.Equal("You got 1000 !!!", Go("Tips").GetComponentInChildren<Text>().text);
+        Assert.Equal("1000", Go("Text_Num").GetComponent<Text>().text);
+        Assert.Equal(1000, PlayerPrefs.GetInt("PlayerMoney"));
         p.Do("wait 3");
         Assert.Null(Go("Tips"));
         p.Do("click UIRoot/UIRootFront/GameMenuPanel/GameMenu/Button_Play");
