@@ -18,7 +18,7 @@ namespace PlayFab
         class Record { public string Value; public bool Public; }
         class Account
         {
-            public string Id, CustomId, DisplayName, Country;
+            public string Id, CustomId, DisplayName, Country, AvatarUrl;
             public DateTime Created;
             public Dictionary<string, Record> Data = new Dictionary<string, Record>();
             public Dictionary<string, int> Stats = new Dictionary<string, int>();
@@ -70,7 +70,7 @@ namespace PlayFab
             Created = a.Created,
             DisplayName = c != null && c.ShowDisplayName ? a.DisplayName : null,
             Locations = c != null && c.ShowLocations ? new List<LocationModel> { new LocationModel { CountryCode = a.Country } } : null,
-            AvatarUrl = c != null && c.ShowAvatarUrl ? PromoUrl + "/avatar/" + a.Id + ".png" : null
+            AvatarUrl = c != null && c.ShowAvatarUrl ? a.AvatarUrl : null
         };
 
         static List<PlayerLeaderboardEntry> Board(State s, string stat, PlayerProfileViewConstraints c) =>

@@ -21,6 +21,9 @@ public partial class Host
         ["cs1"] = Level, ["cs2"] = Level, ["cs3"] = Level, ["cs4"] = Level, ["cs5"] = Level, ["cs6"] = Level, ["cs7"] = Level,
     };
 
+    // What the Android side sends with UnitySendMessage: no other method, so no purchase handler, is reachable by `send`.
+    static readonly string[] Sendable = { "theVideoBack", "PushMoreGame", "PopMoreGame" };
+
     static Dictionary<FieldInfo, object> initialStatics;
     static Dictionary<System.Collections.IList, object[]> initialLists;
     static Dictionary<System.Collections.IDictionary, System.Collections.DictionaryEntry[]> initialMaps;
@@ -104,7 +107,10 @@ public partial class Host
                 Find(args[0]).GetComponent<InputField>().text = rest.Substring(args[0].Length).Trim();
                 break;
             case "slide": Find(args[0]).GetComponent<Slider>().value = float.Parse(args[1], CultureInfo.InvariantCulture); break;
-            case "send": Find(args[0]).SendMessage(args[1], string.Join(" ", args.Skip(2))); break;
+            case "send":
+                if (!Sendable.Contains(args[1])) { EngineLoop.Log($"send: {args[1]} is not a message the Android side sends"); return; }
+                Find(args[0]).SendMessage(args[1], string.Join(" ", args.Skip(2)));
+                break;
             case "pause": EngineLoop.Pause(args[0] != "off"); break;
             case "push": UIMainController.GetInstance().Push(Enum.Parse<UIType>(rest)); break;
             default: OtherCommand(words[0], args); break;

@@ -1,6 +1,6 @@
 // Stand-in for the studio's promotion server and image host: a loopback web server (HttpListener) at
 // GAME_PROMO_URL. POST /promotionconfig answers the config of www/promotionconfig.json (its items only when
-// the asker's version differs); GET serves the files under www/, and /avatar/<id>.png the one avatar image.
+// the asker's version differs); GET serves the files under www/.
 using System;
 using System.IO;
 using System.Net;
@@ -55,7 +55,6 @@ public class PromoServer
             note = $" (version {asked}, current {version})";
             body = Encoding.UTF8.GetBytes(text);
         }
-        else if (path.StartsWith("/avatar/") && path.EndsWith(".png")) body = File.ReadAllBytes(Path.Combine(root, "avatar.png"));
         else if (c.Request.HttpMethod == "GET" && File.Exists(file)) body = File.ReadAllBytes(file);
         c.Response.StatusCode = body == null ? 404 : 200;
         string line = $"[PromoServer] {c.Request.HttpMethod} {path} {c.Response.StatusCode}{note}";
