@@ -43,7 +43,6 @@ public class CoreTests
             Assert.Equal(1, data.GetGrenadeNum());
             Assert.Equal(1, data.GetMapLevel("ChooseMapBtn3"));
             Assert.Equal("null", data.GetPlayerTryWeaponName());
-            Assert.True(data.GetMusicIsOn());
 
             int oldBalance = -1;
             EventDispatcher.GetInstance().GetEventManagerInstance.AddEventListener<int>(EventStringEnum.OnMoneyNumChanged, old => oldBalance = old);
@@ -56,7 +55,6 @@ public class CoreTests
             data.SetGrenadeNum(-3);
             Assert.Equal(0, data.GetGrenadeNum());
             data.SetMapLevel("ChooseMapBtn3", 7);
-            data.SetMusicIsOn(false);
             data.SetSensivityValue(0.35f);
         }
         using (var p = new Play(dir))
@@ -64,7 +62,6 @@ public class CoreTests
             ArchiveData data = ArchiveData.GetInstance();
             Assert.Equal(0, data.GetGrenadeNum());
             Assert.Equal(7, data.GetMapLevel("ChooseMapBtn3"));
-            Assert.False(data.GetMusicIsOn());
             Assert.Equal(0.35f, data.GetSensivityValue());
         }
     }

@@ -10,12 +10,13 @@ public class LaunchTests
         p.Do("wait 1");
         Assert.Equal("Splash", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         GameObject managers = GameObject.Find("LoadingOnces");
+        Assert.True(managers);
         Assert.Equal(7, GameConst.GetInstance().WeaponMessageDeci.Count);
         Assert.Equal("Fires an exploding shell.", GameConst.GetInstance().WeaponMessageDeci["Launcher"].english_Des);
 
         p.Do("wait 1.5");
         Assert.Equal("Start", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.True(managers == GameObject.Find("LoadingOnces"));
+        Assert.Same(managers, GameObject.Find("LoadingOnces"));
         Assert.Null(GameObject.Find("Splash"));
         Assert.NotNull(LoadingOnces.Instance);
         Assert.Equal(GameLanguage.ChineseSimplified, LoadingOnces.Instance.currentGameLanguage);

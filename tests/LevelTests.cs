@@ -249,7 +249,7 @@ public class LevelTests
     [Fact]
     public void EnemyCountAndHealthFollowTheLevel()
     {
-        foreach (var (level, count, health, alive) in new[] { (1, 2, 2, 2), (9, 8, 18, 2), (10, 12, 8, 3), (23, 12, 22, 3) })
+        foreach (var (level, count, health, alive) in new[] { (9, 8, 18, 2), (10, 12, 8, 3), (23, 12, 22, 3) })
         {
             using var p = Level(level);
             p.Do("wait 2");

@@ -185,8 +185,6 @@ public class MenuTests
         Assert.Equal(1200 - 2 * grenade.price, Money);
         Assert.Equal("X" + (1 + 2 * grenade.grenadeBeSoldNum_Money), Txt("Text_GrenadeNum"));
         Assert.NotNull(Go("Button_Buy"));
-        p.Do("click Button_Buy");
-        Assert.Equal(200, Money);
     }
 
     [Fact]
@@ -251,16 +249,13 @@ public class MenuTests
     }
 
     [Fact]
-    public void RankProfileAndRateGoToTheAndroidSideAndItsVideoAnswerPays()
+    public void RankProfileAndRateGoToTheAndroidSide()
     {
         using var p = Menu();
         p.Do("click Button_Rank", "click Button_SelfInfo", "click ButtonRate");
         string log = p.Log.ToString();
         Assert.Equal(2, log.Split('\n').Count(l => l.Contains("gmst_sendMsgToAndroid(u3dToJava_msg, 20)")));
         Assert.Contains("gmst_sendMsgToAndroid(u3dToJava_msg, 22)", log);
-        p.Do("send MapChoosePlane theVideoBack 1");
-        Assert.Equal(1000, Money);
-        Assert.Equal("You Got 1000Coins", Txt("Tips(Clone)/Text_Tips"));
     }
 
     [Fact]

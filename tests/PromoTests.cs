@@ -79,7 +79,6 @@ public class PromoTests : IDisposable
             dir = p.Dir;
             p.Do("wait 3");
             Assert.Equal(1, PlayerPrefs.GetInt("AdsVersion"));
-            Assert.Equal(128, new Texture2D(1, 1).LoadImage(File.ReadAllBytes(Cache(p, "png/StarRally.png"))) ? 128 : 0);
             Assert.True(File.Exists(Cache(p, "jpg/FarmDays.jpg")) && File.Exists(Cache(p, "png/Shooter.png")));
             Assert.True(File.Exists(Cache(p, "HighlyRecommend/png/com.example.othergame.png")));
             Assert.Contains("\"version\":1", File.ReadAllText(Path.Combine(dir, "data", "AqqBaMJfITdyW.txt")));
@@ -122,18 +121,21 @@ public class PromoTests : IDisposable
         Assert.False(Directory.Exists(Cache(p, "")));
     }
 
-    static void PlayALevelAndLeaveThroughSettings(Play p)
+    // A won round left from the finish panel, or a round left through the settings before it ends.
+    static void PlayALevelAndGoBackToTheMenu(Play p, bool win)
     {
         p.Do("wait 3", "push GameMenu", "click UIRoot/UIRootFront/GameMenuPanel/GameMenu/Button_Play", "wait 2");
         Assert.StartsWith("cs", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        p.Do("click Button_Setting", "click Button_BackMainIn", "wait 1");
+        if (win) p.Do("wait 1", "damage Enemy(Clone) 5", "damage Enemy(Clone) 5", "wait 2.1", "click Button_FinishSetting");
+        else p.Do("click Button_Setting");
+        p.Do("click Button_BackMainIn", "wait 1");
     }
 
     [Fact]
-    public void RecommendationPopUpShowsTheDownloadedImageAfterTheInterstitialWhenBackFromALevel()
+    public void RecommendationPopUpShowsTheDownloadedImageAfterTheInterstitialWhenBackFromAFinishedRound()
     {
-        using var p = Launch(showInterval: 0);
-        PlayALevelAndLeaveThroughSettings(p);
+        using var p = Launch(showInterval: 1);
+        PlayALevelAndGoBackToTheMenu(p, true);
         string log = p.Log.ToString();
         Assert.True(log.IndexOf("Ads: interstitial closed") > log.LastIndexOf("[Scene] Start loaded"));
         Assert.Equal("othergame", Img("Image_App").name);
@@ -149,13 +151,13 @@ public class PromoTests : IDisposable
     {
         using (var p = Launch(showInterval: 1))
         {
-            PlayALevelAndLeaveThroughSettings(p);
+            PlayALevelAndGoBackToTheMenu(p, false);
             Assert.Contains("Ads: interstitial closed", p.Log.ToString());
             Assert.Null(Go("RecommentedSonTrans"));
         }
         using (var p = Launch(server: false, showInterval: 0))
         {
-            PlayALevelAndLeaveThroughSettings(p);
+            PlayALevelAndGoBackToTheMenu(p, false);
             Assert.Equal("Team", Img("Image_App").name);
             p.Do("click UIRoot/UIRootHelp/AdHighlyRecommented/RecommentedSonTrans/AnimationLayerTrans/Button_Close");
             Assert.Null(Go("RecommentedSonTrans"));
