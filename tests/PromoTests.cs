@@ -352,8 +352,8 @@ public class PromoTests : IDisposable
         var set = Type.GetType("SetPropertyUtilityExt, Game").GetMethod("SetColor");
         object[] args = { Color.red, Color.red };
         Assert.False((bool)set.Invoke(null, args));
-        args[1] = Color.blue;
+        args[1] = Color.white;
         Assert.True((bool)set.Invoke(null, args));
-        Assert.Equal(Color.blue, args[0]);
+        Assert.Equal(Color.white, args[0]);
     }
 }

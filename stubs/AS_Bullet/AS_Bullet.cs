@@ -8,11 +8,10 @@ public class AS_Bullet : MonoBehaviour
     public float HitEffectLife = 1;
     [HideInInspector] public Vector3 firePosition;
     float m_Damage;
-    Transform m_Source;
 
-    public void Clear() { m_Damage = 0; m_Source = null; }
+    public void Clear() { m_Damage = 0; }
     public void AS_Awake(float damage) { m_Damage = damage; }
-    public void SetSource(Transform source) { m_Source = source; }
+    public void SetSource(Transform source) { }
 
     public void AS_Start()
     {

@@ -1,4 +1,4 @@
-// Stand-in for the ad network (AdIronSourcesManager): a rewarded video that loads and completes, an interstitial, a banner flag.
+// Stand-in for the ad network (AdIronSourcesManager): a rewarded video that loads and completes, an interstitial, a banner that only logs.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -10,7 +10,6 @@ public class AdIronSourcesManager : MonoBehaviour
     public static bool videoEndsUnfinished;
     static readonly float loadSeconds = float.Parse(Environment.GetEnvironmentVariable("GAME_AD_LOAD_SECONDS") ?? "1", CultureInfo.InvariantCulture);
     bool videoLoaded;
-    public bool bannerShown { get; private set; }
 
     void Awake()
     {
@@ -50,7 +49,7 @@ public class AdIronSourcesManager : MonoBehaviour
         });
     }
 
-    public void ShowBanner() { bannerShown = true; EngineLoop.Log("Ads: banner shown"); }
+    public void ShowBanner() { EngineLoop.Log("Ads: banner shown"); }
 
-    public void HideBanner() { bannerShown = false; EngineLoop.Log("Ads: banner hidden"); }
+    public void HideBanner() { EngineLoop.Log("Ads: banner hidden"); }
 }

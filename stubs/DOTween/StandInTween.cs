@@ -8,7 +8,7 @@ public class StandInTween
     static int lastId;
     public static readonly Dictionary<int, StandInTween> running = new Dictionary<int, StandInTween>();
     public int id = ++lastId;
-    public float duration, delay, elapsed;
+    public float duration, elapsed;
     public int loops = 1, done;
     public bool yoyo, begun;
     public Func<float, float> ease = p => p;
@@ -43,7 +43,6 @@ public class StandInTween
         if (g != gen) return false;
         if (!running.ContainsKey(id) || hasTarget && target == null) { Stop(); return false; }
         float dt = Time.deltaTime;
-        if (delay > 0) { delay -= dt; if (delay > 0) return true; dt = -delay; delay = 0; }
         if (!begun) { begun = true; begin?.Invoke(); }
         elapsed += dt;
         while (elapsed >= duration)

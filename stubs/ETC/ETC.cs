@@ -8,16 +8,15 @@ using UnityEngine.EventSystems;
 public static class ETCInput
 {
     static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
-    static readonly Dictionary<string, bool> s_SwipeOut = new Dictionary<string, bool>();
 
     public static float GetAxis(string axisName) { return s_Axes.TryGetValue(axisName, out float v) ? v : 0; }
     public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
-    public static void SetControlSwipeOut(string ctrlName, bool value) { s_SwipeOut[ctrlName] = value; }
+    public static void SetControlSwipeOut(string ctrlName, bool value) { }
 }
 
 public class ETCJoystick : MonoBehaviour { }
 
-public class ETCTouchPad : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
+public class ETCTouchPad : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
     [Serializable] public class OnMoveStartHandler : UnityEvent { }
     [Serializable] public class OnMoveHandler : UnityEvent<Vector2> { }
@@ -32,7 +31,6 @@ public class ETCTouchPad : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     public void OnPointerDown(PointerEventData eventData) { OnPointerDownCallBack?.Invoke(eventData); }
     public void OnPointerUp(PointerEventData eventData) { OnPointerUpCallBack?.Invoke(eventData); }
-    public void OnPointerExit(PointerEventData eventData) { OnPointerExitCallBack?.Invoke(eventData); }
 
     void Update()
     {

@@ -7,9 +7,7 @@ public class LTDescr : StandInTween { }
 
 public class LTEvent
 {
-    public int id;
     public object data;
-    public LTEvent(int id, object data) { this.id = id; this.data = data; }
 }
 
 public static class LeanTween
@@ -31,7 +29,7 @@ public static class LeanTween
 
     public static void dispatchEvent(int eventId)
     {
-        foreach (var cb in For(eventId).ToArray()) cb(new LTEvent(eventId, null));
+        foreach (var cb in For(eventId).ToArray()) cb(new LTEvent());
     }
 
     public static LTDescr moveX(RectTransform rect, float to, float time)

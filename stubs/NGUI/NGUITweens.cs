@@ -12,7 +12,7 @@ public class EventDelegate
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Method { Linear, EaseIn, EaseOut, EaseInOut }
+    public enum Method { Linear, EaseInOut = 3 }
     public Method method = Method.Linear;
     public bool ignoreTimeScale = true;
     public float duration = 1f;
@@ -33,9 +33,7 @@ public abstract class UITweener : MonoBehaviour
 
     protected void Sample(float f)
     {
-        if (method == Method.EaseIn) f = 1 - Mathf.Sin(0.5f * Mathf.PI * (1 - f));
-        else if (method == Method.EaseOut) f = Mathf.Sin(0.5f * Mathf.PI * f);
-        else if (method == Method.EaseInOut) f -= Mathf.Sin(f * 2 * Mathf.PI) / (2 * Mathf.PI);
+        if (method == Method.EaseInOut) f -= Mathf.Sin(f * 2 * Mathf.PI) / (2 * Mathf.PI);
         OnUpdate(f);
     }
 

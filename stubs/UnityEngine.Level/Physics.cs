@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
     }
 
@@ -92,7 +91,7 @@ namespace UnityEngine
             {
                 if (!c.Cast(origin, d, radius, out float t, out Vector3 n) || t > maxDistance || (got && t >= hit.distance)) continue;
                 got = true;
-                hit = new RaycastHit { collider = c, distance = t, normal = n, point = origin + d * t - n * radius };
+                hit = new RaycastHit { collider = c, distance = t, point = origin + d * t - n * radius };
             }
             return got;
         }

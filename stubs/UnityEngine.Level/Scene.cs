@@ -27,8 +27,7 @@ namespace UnityEngine.AI
 {
     public partial class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f, stoppingDistance;
-        public bool isStopped;
+        public float speed = 3.5f;
         public Vector3 destination { get; private set; }
         public bool hasPath { get; private set; }
         bool m_Stepping;
@@ -45,9 +44,8 @@ namespace UnityEngine.AI
         {
             if (this != null && hasPath && enabled && gameObject.activeInHierarchy)
             {
-                if (isStopped) return true;
                 transform.position = Vector3.MoveTowards(transform.position, destination, speed * Time.deltaTime);
-                if (Vector3.Distance(transform.position, destination) > stoppingDistance) return true;
+                if (Vector3.Distance(transform.position, destination) > 0) return true;
             }
             hasPath = m_Stepping = false;
             return false;

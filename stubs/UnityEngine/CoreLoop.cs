@@ -31,7 +31,6 @@ namespace UnityEngine
         public static Func<string, string[]> SceneContent;
         public static Action<string> Output = Console.WriteLine;
         public static bool QuitRequested { get; internal set; }
-        public static int ErrorCount { get; internal set; }
 
         public static void Log(string line) => Output?.Invoke(line);
         public static void Post(Action a) { lock (posted) posted.Enqueue(a); }
@@ -44,7 +43,7 @@ namespace UnityEngine
             roots.Clear(); behaviours.Clear(); pendingStart.Clear(); coroutines.Clear(); invokes.Clear();
             timers.Clear(); updaters.Clear(); destroyQueue.Clear();
             lock (posted) posted.Clear();
-            pendingScene = null; pendingSceneOp = null; QuitRequested = false; ErrorCount = 0;
+            pendingScene = null; pendingSceneOp = null; QuitRequested = false;
             Time.Reset();
             Input.Reset();
             PlayerPrefs.Reload();
@@ -231,7 +230,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { Owner = owner, Root = routine, MethodName = methodName };
+            var co = new Coroutine { Owner = owner, MethodName = methodName };
             co.Stack.Push(routine);
             coroutines.Add(co);
             Step(co);
