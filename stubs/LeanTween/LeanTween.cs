@@ -63,7 +63,7 @@ public static class LeanAudio
         AudioSource source = go.AddComponent<AudioSource>();
         source.clip = clip;
         source.Play();
-        UnityEngine.Object.Destroy(go, clip.length);
+        UnityEngine.Object.Destroy(go);
         return source;
     }
 }

@@ -6,7 +6,7 @@ namespace ParagonAI
 {
     public class BaseScript : MonoBehaviour
     {
-        public enum IdleBehaviour { Stand, Wander, Patrol }
+        public enum IdleBehaviour { Stand, Wander }
         public IdleBehaviour myIdleBehaviour = IdleBehaviour.Stand;
         public float wanderDiameter = 10;
         Vector3 m_Home;

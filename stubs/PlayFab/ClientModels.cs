@@ -17,7 +17,7 @@ namespace PlayFab
 
 namespace PlayFab.ClientModels
 {
-    public enum UserDataPermission { Private, Public }
+    public enum UserDataPermission { Public = 1 }
 
     public class LoginWithCustomIDRequest { public string CustomId; public bool? CreateAccount; }
     public class LoginResult { public string PlayFabId; public string SessionTicket; }

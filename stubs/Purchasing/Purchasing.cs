@@ -8,7 +8,7 @@ using System.Text.Json;
 namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
     public enum InitializationFailureReason { NoProductsAvailable }
     public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
 

@@ -62,7 +62,7 @@ public class vp_Activity
     public bool Active { get; private set; }
     public float NextAllowedStartTime;
     public Func<bool> StartConditions;
-    public Action StartCallbacks, StopCallbacks;
+    public Action StartCallbacks;
 
     public bool TryStart()
     {
@@ -77,7 +77,6 @@ public class vp_Activity
         if (!Active) return;
         Active = false;
         NextAllowedStartTime = Time.time + timeUntilNextStart;
-        StopCallbacks?.Invoke();
     }
 }
 

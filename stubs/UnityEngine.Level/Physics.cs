@@ -24,9 +24,8 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public Vector3 center;
 
-        internal Vector3 WorldCenter => transform.TransformPoint(center);
+        internal Vector3 WorldCenter => transform.position;
         internal abstract Vector3 HalfExtents { get; }
 
         // Distance along the ray (unit dir) where a sphere of radius r first touches this collider; no hit when it starts inside.
@@ -96,8 +95,8 @@ namespace UnityEngine
             return got;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-            => Cast(origin, 0, direction, out hitInfo, maxDistance, layerMask);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
+            => Cast(origin, 0, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
 
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
             => Cast(origin, radius, direction, out hitInfo, maxDistance, layerMask);
@@ -107,10 +106,10 @@ namespace UnityEngine
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
             => Cast(start, 0, end - start, out hitInfo, Vector3.Distance(start, end), layerMask);
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
             var found = new List<Collider>();
-            foreach (Collider c in Active(layerMask)) if (c.Overlaps(position, radius)) found.Add(c);
+            foreach (Collider c in Active(AllLayers)) if (c.Overlaps(position, radius)) found.Add(c);
             return found.ToArray();
         }
     }

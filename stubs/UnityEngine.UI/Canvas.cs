@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's Canvas (the UI module): its render mode, sorting and scale as plain state.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 
     public class Canvas : MonoBehaviour
     {

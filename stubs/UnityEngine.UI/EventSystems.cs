@@ -21,10 +21,7 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
-    public partial class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { }
-    }
+    public partial class BaseEventData { }
 
     public partial struct RaycastResult
     {
@@ -34,7 +31,6 @@ namespace UnityEngine.EventSystems
     public partial class PointerEventData : BaseEventData
     {
         public RaycastResult pointerCurrentRaycast;
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 
     public enum EventTriggerType { PointerDown = 2, PointerUp = 3, PointerClick = 4 }
@@ -64,17 +60,14 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
         static Selectable selected;
-
-        protected virtual void OnEnable() { current = this; }
 
         internal static void SetSelected(Selectable s)
         {
             if (selected == s) return;
             Selectable old = selected;
             selected = s;
-            if (old != null) old.OnDeselect(new BaseEventData(current));
+            if (old != null) old.OnDeselect(new BaseEventData());
         }
 
         static List<T> Handlers<T>(GameObject go) where T : class
@@ -102,7 +95,7 @@ namespace UnityEngine.EventSystems
 
         static PointerEventData Data(GameObject go)
         {
-            var d = new PointerEventData(current);
+            var d = new PointerEventData();
             d.pointerCurrentRaycast.gameObject = go;
             return d;
         }

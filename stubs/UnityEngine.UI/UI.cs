@@ -106,7 +106,6 @@ namespace UnityEngine.UI
         public class OnChangeEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = "";
         [SerializeField] int m_CharacterLimit;
-        [SerializeField] Text m_TextComponent;
         OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [System.NonSerialized] bool m_AllowInput;
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
@@ -121,7 +120,6 @@ namespace UnityEngine.UI
                 if (m_Text == value) return;
                 value ??= "";
                 m_Text = m_CharacterLimit > 0 && value.Length > m_CharacterLimit ? value.Substring(0, m_CharacterLimit) : value;
-                if (m_TextComponent != null) m_TextComponent.text = m_Text;
                 m_OnValueChanged.Invoke(m_Text);
             }
         }
@@ -138,20 +136,17 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         public class SliderEvent : UnityEvent<float> { }
-        [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1;
-        [SerializeField] bool m_WholeNumbers;
         [SerializeField] float m_Value;
         SliderEvent m_OnValueChanged = new SliderEvent();
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public float value
         {
-            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set
             {
-                float v = Mathf.Clamp(value, m_MinValue, m_MaxValue);
-                if (m_WholeNumbers) v = Mathf.Round(v);
+                float v = Mathf.Clamp(value, 0, m_MaxValue);
                 if (m_Value == v) return;
                 m_Value = v;
                 m_OnValueChanged.Invoke(v);
@@ -167,7 +162,7 @@ namespace UnityEngine.UI
 
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+        public enum FitMode { Unconstrained, PreferredSize = 2 }
         [SerializeField] FitMode m_HorizontalFit;
         public FitMode horizontalFit { get { return m_HorizontalFit; } set { m_HorizontalFit = value; } }
     }

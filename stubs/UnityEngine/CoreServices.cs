@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; private set; }
@@ -27,10 +26,9 @@ namespace UnityEngine
             deltaTime = step * scale;
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
-            unscaledTime += step;
             realtimeSinceStartup += step;
         }
-        internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = timeSinceLevelLoad = 0; frameCount = 0; scale = 1f; }
+        internal static void Reset() { deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = timeSinceLevelLoad = 0; frameCount = 0; scale = 1f; }
     }
 
     public interface ILogger { bool logEnabled { get; set; } }
@@ -98,13 +96,8 @@ namespace UnityEngine
     public enum KeyCode { Tab = 9, Escape = 27 }
 
     public enum RuntimePlatform { WindowsEditor = 7, Android = 11 }
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
-    }
+    // The languages the game names (by name, see GameLanguage); any other GAME_LANGUAGE reads as English.
+    public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Portuguese = 28, ChineseSimplified = 40, ChineseTraditional = 41 }
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3 }
 
     public static partial class Application

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
+    public enum Space { World }
 
     public partial class Transform : Component, IEnumerable
     {
@@ -93,15 +93,14 @@ namespace UnityEngine
             Vector3 s = lossyScale, v = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(s.x != 0 ? v.x / s.x : 0, s.y != 0 ? v.y / s.y : 0, s.z != 0 ? v.z / s.z : 0);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
-        public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.Self ? TransformDirection(t) : t;
+        public void Translate(Vector3 t, Space relativeTo) => position += t;
         public void LookAt(Vector3 worldPosition) { if (worldPosition != position) rotation = Quaternion.LookRotation(worldPosition - position); }
     }
 
     public partial class RectTransform : Transform
     {
-        public enum Axis { Horizontal, Vertical }
+        public enum Axis { Horizontal }
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
@@ -134,9 +133,7 @@ namespace UnityEngine
         }
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
-            Vector2 ps = ParentSize;
-            if (axis == Axis.Horizontal) sizeDelta.x = size - (anchorMax.x - anchorMin.x) * ps.x;
-            else sizeDelta.y = size - (anchorMax.y - anchorMin.y) * ps.y;
+            sizeDelta.x = size - (anchorMax.x - anchorMin.x) * ParentSize.x;
         }
     }
 }
