@@ -63,6 +63,7 @@ public class AssetCoin : MonoBehaviour, EventListener
 
         addTo = ArchiveData.GetInstance().GetPlayerMoney();
         currentDisplay = oldMoney;
+        StopAllCoroutines();
         StartCoroutine(DynamicDisplayMoeny(addTo, currentDisplay, addPerTime));      
     }
 

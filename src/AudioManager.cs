@@ -160,8 +160,8 @@ public class AudioManager : MonoBehaviour
 
     public void SetMusicAndSoundVolume()
     {
-        isMusicMute = isSoundVolumeOn;
-        isSoundMute = isSoundVolumeOn;
+        isMusicMute = !isMusicVolumeOn;
+        isSoundMute = !isSoundVolumeOn;
     }
 
     public void ReduceVolume()

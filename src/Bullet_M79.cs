@@ -11,6 +11,7 @@ public class Bullet_M79 : MonoBehaviour{
     public Vector3 pointB;
 
     bool isBoom = false;
+    bool isExploded = false;
     private Vector3 moveDirection;
     private float verticalSpeed;//垂直初始速度
     private float angleSpeed; //角度速度
@@ -69,6 +70,11 @@ public class Bullet_M79 : MonoBehaviour{
 
     void InstantiateBoomObj()
     {
+        // A second contact in the same step comes before Destroy takes effect; it makes no second
+        // explosion.
+        if (isExploded)
+            return;
+        isExploded = true;
         isBoom = true;
         // Cancels the pending timed call so a shell that already hit does not explode a second
         // time.

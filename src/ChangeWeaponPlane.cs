@@ -44,6 +44,8 @@ public class ChangeWeaponPlane : MonoBehaviour
             _profileWeaponItemList[indexNum].InitInfo(weaponItem);
             indexNum++;
         }
+        for (; indexNum < _profileWeaponItemList.Count; indexNum++)
+            _profileWeaponItemList[indexNum].gameObject.SetActive(false);
     }
 
     private void CreateWeaponItem_Profile()

@@ -6,10 +6,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Forwards pointer events to delegates, passing this object and its pos so one handler can serve
-/// many items. OnPointerExit is declared but IPointerExitHandler is not, so onExit is never raised
-/// by the event system.
+/// many items.
 /// </summary>
-public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, IPointerDownHandler, IPointerUpHandler
+public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
 {
     public delegate void DelegateClick(GameObject go, int pos);
     public delegate void DelegateOnPointerEnter(GameObject go, int pos);

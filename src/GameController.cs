@@ -111,7 +111,10 @@ public class GameController : MonoBehaviour, EventListener{
     private void AudioSourcesVolume()
     {
         float volume = AudioManager.instance.GetSourcesVolume();
-        audioSource.volume = volume;
+        if (audioSource == null)
+            audioSource = GetComponent<AudioSource>();
+        if (audioSource)
+            audioSource.volume = volume;
     }
 
 
@@ -251,11 +254,14 @@ public class GameController : MonoBehaviour, EventListener{
         vp_TimeUtility.Paused = !vp_TimeUtility.Paused;
         vp_Utility.Activate(rt_Pause.gameObject, vp_TimeUtility.Paused);
 
+        // Only a running round pauses and only a paused one resumes, so a finished round stays
+        // finished.
         if (vp_TimeUtility.Paused)
         {
-            SetGameStatu(GameStatu.PAUSED);
+            if (curStatu == GameStatu.INGAME)
+                SetGameStatu(GameStatu.PAUSED);
         }
-        else {
+        else if (curStatu == GameStatu.PAUSED) {
             SetGameStatu(GameStatu.INGAME);
         }
     }

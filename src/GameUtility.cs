@@ -50,12 +50,12 @@ public class GameUtility : MonoBehaviour
     }
 
     /// <summary>
-    /// StopCoroutine by name only stops coroutines started by that string name; DelayTime starts
-    /// them by IEnumerator.
+    /// DelayTime starts its coroutines by IEnumerator, which StopCoroutine by name does not reach,
+    /// so every coroutine of this helper is stopped.
     /// </summary>
     public void stopAllDelayTime()
     {
-        StopCoroutine("DelayTimeCoroutine");
+        StopAllCoroutines();
     }
 
     public void DelayTimeChangeSkin(float time, System.Action callBack)

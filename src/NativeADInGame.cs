@@ -9,14 +9,14 @@ public class NativeADInGame : MonoBehaviour
     protected Vector3 nativeOriginPoint;
     // Use this for initialization
 
-    public void Awake()
+    public void OnEnable()
     {
         Instance = this;
     }
 
     public void OnDisable()
     {
-        // Clear only when this is still the registered instance, so a newer one set in Awake stays
+        // Clear only when this is still the registered instance, so a newer one set in OnEnable stays
         // reachable.
         if (Instance == this)
         {

@@ -26,6 +26,9 @@ public class ShotGunHitParticle : MonoBehaviour
         // The first child is a template; copies are added after it, so the template stays at index
         // 0.
         _targetCreateObj = transform.GetChild(0).transform;
+        foreach (Transform oldObj in _bulletHitParticleList)
+            Destroy(oldObj.gameObject);
+        _bulletHitParticleList.Clear();
 
         for (int i = 0; i < bulletNum; i++)
         {
@@ -34,8 +37,8 @@ public class ShotGunHitParticle : MonoBehaviour
             // Each mark gets a random size from 1 to 1.5 times.
             float scaleValue = Random.Range(1.0f, 1.5f);
 
-            // New copies are made on every enable and none are removed here, so a reused object
-            // builds up marks.
+            // The copies of the last enable were removed above, so a reused object keeps bulletNum
+            // marks.
             var bulletObj = Instantiate<Transform>(_targetCreateObj);
             bulletObj.transform.parent = this.transform;
             bulletObj.gameObject.SetActive(true);

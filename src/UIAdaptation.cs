@@ -13,8 +13,8 @@ public class UIAdaptation : MonoBehaviour {
     }
 
     /// <summary>
-    /// The most recently enabled instance serves the static properties, which throw while none is
-    /// enabled.
+    /// The most recently enabled instance serves the static properties, or another enabled one once it
+    /// is disabled; they throw while none is enabled.
     /// </summary>
     void OnEnable()
     {
@@ -23,7 +23,8 @@ public class UIAdaptation : MonoBehaviour {
 
     void OnDisable()
     {
-        defaultManager = null;
+        if (defaultManager == this)
+            defaultManager = FindObjectOfType<UIAdaptation>();
     }
 
     /// <summary>

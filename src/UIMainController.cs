@@ -208,6 +208,7 @@ public class UIMainController : MonoBehaviour
         windowStack.Clear();
         uiRootFrontMain.Clear();
         uiRootBack.Clear();
+        uiRootHelp.Clear();
         httpWindowStack.Clear();
     }
 

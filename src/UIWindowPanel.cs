@@ -16,12 +16,12 @@ public class UIWindowPanel : MonoBehaviour
 
     public void ShowBg()
     {
-        bgImage.gameObject.SetActive(true);
+        bgImage.enabled = true;
     }
 
     public void HideBg()
     {
-        bgImage.gameObject.SetActive(false);
+        bgImage.enabled = false;
     }
     /// <summary>
     /// Moves the panel under tf as last child so it draws above its siblings.

@@ -137,7 +137,7 @@ public class WeaponChooseItemInGame : MonoBehaviour
             // Refresh marks the slot owned before equipping; otherwise the call below would open
             // the shop again.
             InitInfo(_currentItem);
-            OnClickEquipBuy();
+            OnClickEquipBuy(true);
         }
     }
 

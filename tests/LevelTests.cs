@@ -52,7 +52,7 @@ public class LevelTests
     public void KillingAllEnemiesWinsSavesTheNextLevelAndCreditsCoinsOnLeaving()
     {
         using var p = Level(1);
-        p.Do("wait 2", "damage Enemy(Clone) 5", "damage Enemy(Clone) 5", "wait 1.9");
+        p.Do("wait 2", "damage Enemy(Clone) 5", "damage Enemy(Clone) 5", "click Button_Pause", "click Button_Resume", "wait 1.9");
         Assert.Null(GameObject.Find("FinishPanel"));
         p.Do("wait 0.2");
         Assert.Equal("Success|00:02|600", Finish(p));
@@ -244,6 +244,12 @@ public class LevelTests
         for (int i = 0; i < 150; i++) { p.Host.Wait(0.02f); if (GameObject.Find("Explosion(Clone)") != null) frames++; }
         Assert.Equal(1, frames);
         Assert.True(Enemies().Length < 2);
+
+        GameObject shell = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Game/Bullets/LauncherShell"));
+        Collider player = GameObject.Find("Player").GetComponent<Collider>();
+        shell.SendMessage("OnTriggerEnter", player);
+        shell.SendMessage("OnTriggerEnter", player);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<vp_Explosion>());
     }
 
     [Fact]

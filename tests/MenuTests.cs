@@ -356,6 +356,9 @@ public class MenuTests
         ui.Pop();
         Assert.Equal(UIType.StartGame, ui.GetCurrentUIType());
         Assert.True(wm.GetWindow(UIType.StartGame).uiWindowPanel.gameObject.activeSelf);
+        wm.GetWindow(UIType.StartGame).uiWindowPanel.HideBg();
+        Assert.True(wm.GetWindow(UIType.StartGame).uiWindowPanel.gameObject.activeSelf);
+        Assert.False(wm.GetWindow(UIType.StartGame).uiWindowPanel.GetComponent<Image>().enabled);
 
         ui.HttpPush(UIType.Setting);
         ui.HttpPush(UIType.ShopPlane);
@@ -367,5 +370,6 @@ public class MenuTests
         Assert.Equal(UIType.UnKnown, ui.GetCurrentUIType());
         Assert.Equal(UIType.UnKnown, ui.GetCurrentHTTPUIType());
         Assert.False(wm.GetWindow(UIType.StartGame).uiWindowPanel.gameObject.activeSelf);
+        Assert.False(wm.GetWindow(UIType.Setting).uiWindowPanel.gameObject.activeSelf);
     }
 }

@@ -251,6 +251,10 @@ public class PromoTests : IDisposable
         Assert.Empty(calls);
         p.Do("wait 0.2");
         Assert.Equal(new[] { "plain", "arg 3" }, calls);
+        u.DelayTime(0.5f, () => calls.Add("stopped"));
+        u.stopAllDelayTime();
+        p.Do("wait 0.6");
+        Assert.Equal(2, calls.Count);
         Assert.Equal("02:05", GameUtility.SecondToMinute(125));
         Assert.Equal("100:00", GameUtility.SecondToMinute(6000));
         Assert.Equal(100, GameUtility.ConvertDateTimeInt(TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1)).AddSeconds(100)));
@@ -309,6 +313,10 @@ public class PromoTests : IDisposable
         Assert.Equal(5, marks.Length);
         Assert.All(marks, m => Assert.True(Math.Abs(m.localPosition.x) <= 0.4f && m.localScale.x >= 1f && m.localScale.x <= 1.5f));
         Assert.True(marks.Select(m => m.localPosition).Distinct().Count() > 1);
+        hit.SetActive(false);
+        hit.SetActive(true);
+        p.Do("wait 0.02");
+        Assert.Equal(6, hit.transform.childCount);
 
         var ad = new GameObject("NativeAd", typeof(RectTransform));
         ad.SetActive(false);
@@ -328,6 +336,10 @@ public class PromoTests : IDisposable
         NativeADInGame.Hide();
         Assert.False(flip.startFlip);
         Assert.Equal(Vector3.zero, ad.GetComponent<RectTransform>().anchoredPosition3D);
+        ad.SetActive(false);
+        ad.SetActive(true);
+        NativeADInGame.ShowNative(new Vector3(10, 20, 0));
+        Assert.True(flip.startFlip);
 
         LoadingOnces.Instance.currentGameLanguage = GameLanguage.Japanese;
         var label = new GameObject("Label", typeof(RectTransform));
@@ -346,6 +358,10 @@ public class PromoTests : IDisposable
         canvas.SetActive(true);
         p.Do("wait 0.02");
         Assert.Equal((0f, 1280f, 720f, 1.5f), (canvas.GetComponent<CanvasScaler>().matchWidthOrHeight, UIAdaptation.Width, UIAdaptation.Height, UIAdaptation.ScaleFactor));
+        GameObject second = UnityEngine.Object.Instantiate(canvas);
+        Assert.Same(second.GetComponent<UIAdaptation>(), UIAdaptation.defaultManager);
+        second.SetActive(false);
+        Assert.Equal(1280f, UIAdaptation.Width);
         canvas.SetActive(false);
         Assert.Null(UIAdaptation.defaultManager);
 
