@@ -28,7 +28,7 @@ public class GamePlayData
             ArchiveData.GetInstance().SetLocalSavedVersion(v);
         }
 
-        int savedDataVersion = PlayFabManager.instance.playfabDataSavedVersion;
+        int savedDataVersion = PlayFabManager.instance != null ? PlayFabManager.instance.playfabDataSavedVersion : 0;
         string w = PlayerPrefs.GetString("weapon");
         int m = ArchiveData.GetInstance().GetPlayerMoney();
         string maplevels = string.Empty;

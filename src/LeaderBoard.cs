@@ -164,18 +164,20 @@ public class LeaderBoard : UIBaseWindow
     }
 
     /// <summary>
-    /// Only the selected tab is redrawn and has its guard cleared. The other tab's flag remains set
-    /// until that tab is chosen when new data arrives.
+    /// Only the selected tab is redrawn. Both guards are cleared, as the data that arrives may be
+    /// the other tab's.
     /// </summary>
     void OnLeaderBoardInfosChanged()
     {
         if (_currentLeaderBoardType == LeaderBoardType.HeadShot)
         {
             isUpdatingHeadshot = false;
+            isUpdatingKill = false;
             UpdateGlobalLeaderBoard();
         }
         else if (_currentLeaderBoardType == LeaderBoardType.Kill)
         {
+            isUpdatingHeadshot = false;
             isUpdatingKill = false;
             UpdateSelfCountryLeaderBoard();
         }

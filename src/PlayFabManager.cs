@@ -160,14 +160,14 @@ a => {
 
             if (entry.Key == "UnityAdsPercentage_Interstitial")
             {
-                // Both percentages are parsed but not stored. float.Parse throws on bad text and
-                // uses the device culture.
-                float unityAdsInterstitialpercentage = float.Parse(entry.Value);
+                // Both percentages are parsed but not stored. float.Parse throws on bad text; the
+                // title data writes them with a dot whatever the device culture.
+                float unityAdsInterstitialpercentage = float.Parse(entry.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (entry.Key == "UnityAdsPercentage_RewardVideo")
             {
-                float unityAdsRewardVideopercentage = float.Parse(entry.Value);
+                float unityAdsRewardVideopercentage = float.Parse(entry.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (entry.Key == "UnityAdsFirstCountryCode")
@@ -240,10 +240,10 @@ a => {
                 }
             }
 
-            // Names of 3 characters or fewer, or names equal to the player id, count as unset. In
+            // Names of fewer than 3 characters, or names equal to the player id, count as unset. In
             // that case a random "PlayerNNNN" name is pushed, with NNNN from 1000 to 9999 because
             // the upper bound of Range is exclusive for ints, and a head icon is assigned.
-            if (result.PlayerProfile.DisplayName != null && result.PlayerProfile.DisplayName.Length>3 && result.PlayerProfile.DisplayName!= result.PlayerProfile.PlayerId)
+            if (result.PlayerProfile.DisplayName != null && result.PlayerProfile.DisplayName.Length>=3 && result.PlayerProfile.DisplayName!= result.PlayerProfile.PlayerId)
             {
                 selfDisPlayName = result.PlayerProfile.DisplayName;
                 SetSelfName(selfDisPlayName);       
@@ -721,14 +721,13 @@ a => {
         {
             PlayFabPlayerInfo playerinfo = null;
 
-            // The headshot board is checked first. A player on both boards gets a sprite only on
-            // the headshot entry.
+            // A player on both boards gets a sprite on both entries.
             if (_globalHeadShotLeaderBoardInfos.ContainsKey(playFabId))
             {
                 playerinfo = _globalHeadShotLeaderBoardInfos[playFabId];
                 playerinfo.playerHeadSprite = GameUtility.TextureToSprite(www.texture);
             }
-            else  if (_globalKillLeaderBoardInfos.ContainsKey(playFabId))
+            if (_globalKillLeaderBoardInfos.ContainsKey(playFabId))
             {
                 playerinfo = _globalKillLeaderBoardInfos[playFabId];
                 playerinfo.playerHeadSprite = GameUtility.TextureToSprite(www.texture);
@@ -737,6 +736,7 @@ a => {
             if(playerinfo != null)
                 EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent("On_OnLeaderboardPlayerInfoChanged", playerinfo);
         }
+        www.Dispose();
     }
 
 

@@ -62,6 +62,10 @@ public class OnlineTests
             Assert.Contains($"Text_Name \"{name}\"", screen);
             Assert.Contains($"Image_Head image HeadSprite{head}", screen);
             Assert.Contains("Image_Country image US", screen);
+            // The shortest name the profile allows is kept at the next login.
+            name = "Ace";
+            Pf.UpdateDisplayName(name);
+            p.Do("wait 0.1");
         }
         using (var p = new Play(null, "device-a", server).Do("wait 3"))
         {
@@ -187,11 +191,16 @@ public class OnlineTests
     [Fact]
     public void TitleDataIsReadAtLoginAndEventsAreWrittenAfterIt()
     {
+        // A device whose numbers are written with a decimal comma reads the title data's dotted ones.
+        var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        (comma.NumberFormat.NumberDecimalSeparator, comma.NumberFormat.NumberGroupSeparator) = (",", " ");
+        System.Globalization.CultureInfo.CurrentCulture = comma;
         using var p = new Play();
         Pf.TriggerCustomEvent("before_login");
         p.Do("wait 3");
         Pf.TriggerCustomEvent("after_login");
         p.Do("wait 0.1");
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         Assert.Equal(new[] { "US", "CA", "GB" }, Pf.unityAdsFirstList);
         Assert.True(Pf.isHighlyRecommentedDataAlreadyDownload);
         Assert.Equal(1, Pf.showInterval);

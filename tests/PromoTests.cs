@@ -51,7 +51,7 @@ public class PromoTests : IDisposable
     {
         using var p = Launch();
         p.Do("wait 2.2");
-        Assert.Contains("[PromoServer] POST /promotionconfig 200 (version 0, current 1)", p.Log.ToString());
+        Assert.Contains("[PromoServer] POST /promotionconfig 200 (config config1, version 0, current 1)", p.Log.ToString());
         Assert.Equal("StarRally", Img("AdsPromotionIcon").name);
         Assert.Equal(128, Img("AdsPromotionIcon").texture.width);
         Assert.InRange(Go("AdsPromotionIcon").transform.localScale.x, 0.3f, 0.99f);
@@ -87,7 +87,7 @@ public class PromoTests : IDisposable
         using (var p = Launch(dir))
         {
             p.Do("wait 3");
-            Assert.Contains("(version 1, current 1)", p.Log.ToString());
+            Assert.Contains("version 1, current 1)", p.Log.ToString());
             Assert.Equal(7, Count(p, "Local Has Imgae, Not Load From Server"));
             Assert.Contains("file:///" + Cache(p, "png/StarRally.png"), p.Log.ToString());
             Assert.Equal("StarRally", Img("AdsPromotionIcon").name);
@@ -97,7 +97,7 @@ public class PromoTests : IDisposable
         {
             PlayerPrefs.SetInt("AdsVersion", 0);
             p.Do("wait 3");
-            Assert.Contains("(version 0, current 1)", p.Log.ToString());
+            Assert.Contains("version 0, current 1)", p.Log.ToString());
             Assert.Equal(0, Count(p, "Local Has Imgae"));
             Assert.Equal(6, Count(p, "Success  load"));
             Assert.Contains("GET /recommend/othergame.png", p.Log.ToString());
@@ -207,12 +207,26 @@ public class PromoTests : IDisposable
             p.Do("wait 0.1");
             CacheManager.GetCache().DownLoad(Url + "/icons/StarRally.png", "7", (Texture2D t) => textures.Add(t));
             p.Do("wait 0.2");
-            Assert.Equal(new[] { "StarRally", "7" }, textures.Select(t => t.name));
-            Assert.Equal(128, textures[1].height);
+            Assert.Equal(new[] { "7" }, textures.Select(t => t.name));
+            Assert.Equal(128, textures[0].height);
             CacheManager.GetCache().DownLoad(Url + "/icons/FarmDays.png", "7", (Texture2D t) => textures.Add(t));
             p.Do("wait 0.2");
-            Assert.Equal(3, textures.Count);
-            Assert.Equal("7", textures[2].name);
+            Assert.Equal(new[] { "7", "7" }, textures.Select(t => t.name));
+
+            // Two downloads at once, of two kinds: each answer goes to its own caller, once.
+            Sprite icon = null;
+            CacheManager.GetCache().DownLoad(Url + "/icons/FarmDays.png", "8", (Texture2D t) => textures.Add(t));
+            CacheManager.GetCache().DownLoad(Url + "/icons/StarRally.png", "9", (Sprite s) => icon = s);
+            p.Do("wait 0.2");
+            Assert.Equal(new[] { "7", "7", "8" }, textures.Select(t => t.name));
+            Assert.Equal("9", icon.texture.name);
+
+            // A failed download hands back nothing and leaves no cache file, so it is fetched again.
+            Texture2D missing = new Texture2D(1, 1);
+            CacheManager.GetCache().DownLoad(Url + "/icons/Missing.png", "10", (Texture2D t) => missing = t);
+            p.Do("wait 0.2");
+            Assert.Null(missing);
+            Assert.False(File.Exists(Cache(p, "png/10.png")));
         }
         using (var p = Launch())
         {

@@ -48,11 +48,12 @@ public class PromoServer
         if (c.Request.HttpMethod == "POST" && path == "/promotionconfig")
         {
             using var reader = new StreamReader(c.Request.InputStream);
-            int asked = JsonDocument.Parse(reader.ReadToEnd()).RootElement.GetProperty("version").GetInt32();
+            JsonElement ask = JsonDocument.Parse(reader.ReadToEnd()).RootElement;
+            int asked = ask.GetProperty("version").GetInt32();
             var config = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "promotionconfig.json")).Replace("{GAME_PROMO_URL}", Address)).RootElement;
             int version = config.GetProperty("version").GetInt32();
             string text = asked == version ? $"{{\"version\":{version},\"itemlist\":[]}}" : config.GetRawText();
-            note = $" (version {asked}, current {version})";
+            note = $" (config {ask.GetProperty("configname")}, version {asked}, current {version})";
             body = Encoding.UTF8.GetBytes(text);
         }
         else if (c.Request.HttpMethod == "GET" && File.Exists(file)) body = File.ReadAllBytes(file);

@@ -45,6 +45,7 @@ namespace UnityEngine
             }
         }
         public AudioClip GetAudioClip() { return new AudioClip(); }
+        public void Dispose() { }
     }
 }
 
@@ -105,6 +106,8 @@ namespace UnityEngine.Networking
         internal string name;
     }
 
+    public class DownloadHandlerBuffer : DownloadHandler { }
+
     public class DownloadHandlerTexture : DownloadHandler
     {
         Texture2D tex;
@@ -139,6 +142,8 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         public UnityWebRequest(string url) { this.url = url; }
         public bool isNetworkError => fetch != null && fetch.done && fetch.network;
+        public bool isHttpError => fetch != null && fetch.done && !fetch.network && fetch.error != null;
+        public void Dispose() { }
 
         public UnityWebRequestAsyncOperation Send()
         {

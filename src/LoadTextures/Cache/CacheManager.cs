@@ -25,10 +25,6 @@ namespace LoadTextures.Cache
 
         private static CacheManager cache;
 
-        private static UnityAction<Texture2D> textureCacheEvent;
-        private static UnityAction<Sprite> spriteCacheEvent;
-        private static UnityAction<AudioClip> clipCacheEvent;
-
 
         /// <summary>
         /// Creates the manager lazily on a new GameObject named CacheManager; later calls return
@@ -45,25 +41,22 @@ namespace LoadTextures.Cache
         }
 
         /// <summary>
-        /// The callback goes into a static field, and the request coroutine reads those fields to
-        /// decide which download handler to use.
+        /// The callback goes with its own download, and the request coroutine reads it to decide
+        /// which download handler to use.
         /// </summary>
         public void DownLoad(string url, string identifyId, UnityAction<Texture2D> callback)
         {
-            textureCacheEvent = callback;
-            StartCoroutine(Load(url, identifyId));
+            StartCoroutine(Load(url, identifyId, callback, null, null));
         }
 
         public void DownLoad(string url, string identifyId, UnityAction<Sprite> callback)
         {
-            spriteCacheEvent = callback;
-            StartCoroutine(Load(url, identifyId));
+            StartCoroutine(Load(url, identifyId, null, callback, null));
         }
 
         public void DownLoad(string url, string identifyId, UnityAction<AudioClip> callback)
         {
-            clipCacheEvent = callback;
-            StartCoroutine(Load(url, identifyId));
+            StartCoroutine(Load(url, identifyId, null, null, callback));
         }
 
 
@@ -72,7 +65,7 @@ namespace LoadTextures.Cache
         /// is the text after the last dot of the url. For example, ".../a.png" with id "7" maps to
         /// Cache/png/7.png. A null or empty url does nothing and calls no callback.
         /// </summary>
-        IEnumerator Load(string url, string identifyId)
+        IEnumerator Load(string url, string identifyId, UnityAction<Texture2D> textureCacheEvent, UnityAction<Sprite> spriteCacheEvent, UnityAction<AudioClip> clipCacheEvent)
         {
             string urlLocal;
 
@@ -90,7 +83,7 @@ namespace LoadTextures.Cache
                 if (!File.Exists(Path.Combine(Path.Combine(cachePath, _suffix),string.Format(_name, identifyId))))
                 {
                     // Builds a Uri so the url is passed in absolute, escaped form.
-                    yield return DownLoadByUnityWebRequest(new Uri(url).AbsoluteUri, (data) =>
+                    yield return DownLoadByUnityWebRequest(new Uri(url).AbsoluteUri, null, null, null, (data) =>
                     {
                         Debug.LogError(Path.Combine(cachePath, _suffix));
                         // Creates the per-suffix folder on first use, because WriteAllBytes does
@@ -108,16 +101,16 @@ namespace LoadTextures.Cache
                 urlLocal = "file:///" + Path.Combine(Path.Combine(cachePath, _suffix), string.Format(_name, identifyId));
                 Debug.LogError(urlLocal);
 
-                yield return DownLoadByUnityWebRequest(urlLocal);
+                yield return DownLoadByUnityWebRequest(urlLocal, textureCacheEvent, spriteCacheEvent, clipCacheEvent);
             }
 
         }
 
         /// <summary>
-        /// Every registered callback sends this same request with its own handler. After a network
-        /// error the callback receives null.
+        /// The given callback sends the request with its own handler. After a network error the
+        /// callback receives null.
         /// </summary>
-        IEnumerator DownLoadByUnityWebRequest(string url, Action<byte[]> callback = null)
+        IEnumerator DownLoadByUnityWebRequest(string url, UnityAction<Texture2D> textureCacheEvent, UnityAction<Sprite> spriteCacheEvent, UnityAction<AudioClip> clipCacheEvent, Action<byte[]> callback = null)
         {
             UnityWebRequest request = new UnityWebRequest(url);
 
@@ -177,19 +170,23 @@ namespace LoadTextures.Cache
                 clipCacheEvent(audioClip);
             }
 
-            // Gets the raw bytes of the last handler used. Load writes them to the cache file.
+            // Gets the raw bytes of a successful answer. Load writes them to the cache file, so a
+            // failed download is fetched again next time.
             if (callback != null)
             {
-                callback(request.downloadHandler.data);
+                request.downloadHandler = new DownloadHandlerBuffer();
+                yield return request.Send();
+                if (!request.isNetworkError && !request.isHttpError)
+                    callback(request.downloadHandler.data);
             }
 
-            
+            request.Dispose();
         }
 
         /// <summary>
         /// Does the same dispatch through the legacy WWW class.
         /// </summary>
-        IEnumerator DownLoadByWWW(string url, Action<byte[]> callback = null)
+        IEnumerator DownLoadByWWW(string url, UnityAction<Texture2D> textureCacheEvent, UnityAction<Sprite> spriteCacheEvent, UnityAction<AudioClip> clipCacheEvent, Action<byte[]> callback = null)
         {
             WWW www = new WWW(url);
             yield return www;

@@ -191,7 +191,7 @@ namespace TelneDor.Services.Promotion
 
             PromotionReqParams promotionReqParams = new PromotionReqParams();
             promotionReqParams.bundleid = Application.identifier;
-            promotionReqParams.configname = "测试config1";
+            promotionReqParams.configname = configName;
             promotionReqParams.platform = "android";
             promotionReqParams.version = _version;
 
@@ -240,6 +240,7 @@ namespace TelneDor.Services.Promotion
             {
                 Debug.LogError("www error :" + www.error);
             }
+            www.Dispose();
         }
 
         public delegate bool PromotionDelegate(Texture2D texture);
@@ -452,6 +453,8 @@ namespace TelneDor.Services.Promotion
                     LoadPromotionInGameFromHttp();
                 }
             }
+            if (www != null)
+                www.Dispose();
         }
 
         public static Sprite ChangeTextureToSprite(Texture2D texture)
