@@ -16,8 +16,8 @@ public class NativeADInGame : MonoBehaviour
 
     public void OnDisable()
     {
-        // Clear only when this is still the registered instance, so a newer one set in OnEnable stays
-        // reachable.
+        // Clear only when this is still the registered instance, so a newer one set in OnEnable
+        // stays reachable.
         if (Instance == this)
         {
             Instance = null;
