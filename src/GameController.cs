@@ -129,10 +129,6 @@ public class GameController : MonoBehaviour, EventListener{
             m_Player = GameObject.FindGameObjectWithTag("Player")
                                          .GetComponent<vp_PlayerEventHandler>();
         }
-        if (audioSource == null)
-        {
-            audioSource = GetComponent<AudioSource>();
-        }
         if(enemiesObjects.Length == 0)
         {
             Debug.LogError("Dont have Emeny object to spwan!");

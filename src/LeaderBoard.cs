@@ -169,16 +169,14 @@ public class LeaderBoard : UIBaseWindow
     /// </summary>
     void OnLeaderBoardInfosChanged()
     {
+        isUpdatingHeadshot = false;
+        isUpdatingKill = false;
         if (_currentLeaderBoardType == LeaderBoardType.HeadShot)
         {
-            isUpdatingHeadshot = false;
-            isUpdatingKill = false;
             UpdateGlobalLeaderBoard();
         }
         else if (_currentLeaderBoardType == LeaderBoardType.Kill)
         {
-            isUpdatingHeadshot = false;
-            isUpdatingKill = false;
             UpdateSelfCountryLeaderBoard();
         }
     }

@@ -720,17 +720,18 @@ a => {
         if ((www.error == null || www.error == string.Empty))
         {
             PlayFabPlayerInfo playerinfo = null;
+            Sprite headSprite = GameUtility.TextureToSprite(www.texture);
 
-            // A player on both boards gets a sprite on both entries.
+            // A player on both boards gets the sprite on both entries.
             if (_globalHeadShotLeaderBoardInfos.ContainsKey(playFabId))
             {
                 playerinfo = _globalHeadShotLeaderBoardInfos[playFabId];
-                playerinfo.playerHeadSprite = GameUtility.TextureToSprite(www.texture);
+                playerinfo.playerHeadSprite = headSprite;
             }
             if (_globalKillLeaderBoardInfos.ContainsKey(playFabId))
             {
                 playerinfo = _globalKillLeaderBoardInfos[playFabId];
-                playerinfo.playerHeadSprite = GameUtility.TextureToSprite(www.texture);
+                playerinfo.playerHeadSprite = headSprite;
             }
 
             if(playerinfo != null)
