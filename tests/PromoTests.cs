@@ -45,6 +45,8 @@ public class PromoTests : IDisposable
     static Sprite Img(string name) => Go(name).GetComponent<Image>().sprite;
     static string Cache(Play p, string rel) => Path.Combine(p.Dir, "data", "Cache", rel);
     static int Count(Play p, string text) => p.Log.ToString().Split('\n').Count(l => l.Contains(text));
+    // Downloads take real time: frames run until the answer is in, for 10 s of game time at most.
+    static void Until(Play p, Func<bool> answered) { for (int i = 0; i < 500 && !answered(); i++) p.Do("wait 0.02"); }
 
     [Fact]
     public void PromotionIconShowsTheServersOtherGamesInTurnWithTheBlingAndOpensTheirPage()
@@ -206,25 +208,25 @@ public class PromoTests : IDisposable
         {
             p.Do("wait 0.1");
             CacheManager.GetCache().DownLoad(Url + "/icons/StarRally.png", "7", (Texture2D t) => textures.Add(t));
-            p.Do("wait 0.2");
+            Until(p, () => textures.Count == 1);
             Assert.Equal(new[] { "7" }, textures.Select(t => t.name));
             Assert.Equal(128, textures[0].height);
             CacheManager.GetCache().DownLoad(Url + "/icons/FarmDays.png", "7", (Texture2D t) => textures.Add(t));
-            p.Do("wait 0.2");
+            Until(p, () => textures.Count == 2);
             Assert.Equal(new[] { "7", "7" }, textures.Select(t => t.name));
 
             // Two downloads at once, of two kinds: each answer goes to its own caller, once.
             Sprite icon = null;
             CacheManager.GetCache().DownLoad(Url + "/icons/FarmDays.png", "8", (Texture2D t) => textures.Add(t));
             CacheManager.GetCache().DownLoad(Url + "/icons/StarRally.png", "9", (Sprite s) => icon = s);
-            p.Do("wait 0.2");
+            Until(p, () => textures.Count == 3 && icon != null);
             Assert.Equal(new[] { "7", "7", "8" }, textures.Select(t => t.name));
             Assert.Equal("9", icon.texture.name);
 
             // A failed download hands back nothing and leaves no cache file, so it is fetched again.
             Texture2D missing = new Texture2D(1, 1);
             CacheManager.GetCache().DownLoad(Url + "/icons/Missing.png", "10", (Texture2D t) => missing = t);
-            p.Do("wait 0.2");
+            Until(p, () => missing == null);
             Assert.Null(missing);
             Assert.False(File.Exists(Cache(p, "png/10.png")));
         }
@@ -233,7 +235,7 @@ public class PromoTests : IDisposable
             Sprite sprite = null;
             p.Do("wait 0.1");
             CacheManager.GetCache().DownLoad(Url + "/promo/StarRally.jpg", "7", (Sprite s) => sprite = s);
-            p.Do("wait 0.2");
+            Until(p, () => sprite != null);
             Assert.Equal(new Rect(0, 0, 512, 256), sprite.rect);
             Assert.True(File.Exists(Cache(p, "jpg/7.jpg")));
         }
@@ -243,7 +245,7 @@ public class PromoTests : IDisposable
             string wav = Path.Combine(AppContext.BaseDirectory, "Resources", "Music", "Sound_Button.wav");
             p.Do("wait 0.1");
             CacheManager.GetCache().DownLoad("file://" + wav, "click", (AudioClip c) => clip = c);
-            p.Do("wait 0.2");
+            Until(p, () => clip != null);
             Assert.Equal("click", clip.name);
             Assert.Equal(File.ReadAllBytes(wav), File.ReadAllBytes(Cache(p, "wav/click.wav")));
         }
