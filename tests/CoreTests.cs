@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The rules every job rests on: the event manager, the saved values, the map rules.
+// The rules the game rests on: the event manager, the saved values, the map rules.
 public class CoreTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The level (jobs 22-31): played through the host as a player would, from the menu.
+// The level: played through the host as a player would, from the menu.
 public class LevelTests
 {
     // Map 1 reached up to the level, the level chosen from the menu's toggles, then Play.

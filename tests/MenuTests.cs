@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The main menu (Start scene) played through the host: jobs 6-16 and the rules they rest on.
+// The main menu (Start scene) played through the host, and the rules it rests on.
 public class MenuTests
 {
     static Play Menu(string dir = null)
@@ -292,9 +292,9 @@ public class MenuTests
         Assert.Equal(new[] { 4 }, Enumerable.Range(0, t.Length).Where(i => t[i].isOn));
         Assert.True(t.Take(5).All(x => x.interactable) && !t.Skip(5).Any(x => x.interactable));
         Assert.Equal(5, GameConst.GetInstance().currentMapLevel);
-        EngineSend(t[2]);
+        Click(t[2]);
         Assert.Equal(3, GameConst.GetInstance().currentMapLevel);
-        EngineSend(t[7]);
+        Click(t[7]);
         Assert.False(t[7].isOn);
         Assert.Equal(3, GameConst.GetInstance().currentMapLevel);
         Assert.Equal(Vector2.zero, Go("MapLevelGrid").GetComponent<RectTransform>().anchoredPosition);
@@ -307,7 +307,7 @@ public class MenuTests
         Assert.Equal(new Vector2(0, 494), Go("MapLevelGrid").GetComponent<RectTransform>().anchoredPosition);
     }
 
-    static void EngineSend(Toggle t) => UnityEngine.EventSystems.EventSystem.Click(t.gameObject);
+    static void Click(Toggle t) => UnityEngine.EventSystems.EventSystem.Click(t.gameObject);
 
     [Fact]
     public void ShopBrowsingSkipsTheSecondWeaponAndWraps()

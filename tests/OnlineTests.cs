@@ -12,7 +12,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 2-5, 8, 12, 17, 18: sign-in, cloud save, old boards, title data, purchases, leaderboards, profile.
+// Sign-in, cloud save, old boards, title data, purchases, leaderboards, profile.
 public class OnlineTests
 {
     static ArchiveData Save => ArchiveData.GetInstance();

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // Downloads, cross-promotion, the recommendation pop-up, the more-games and old menu windows, and the
-// parts offered to other code (jobs 19-21, 32-34), with the loopback promotion server of stubs/PromoServer.
+// parts offered to other code, with the loopback promotion server of stubs/PromoServer.
 public class PromoTests : IDisposable
 {
     // A port of this test process's own, so that other runs of the game on this machine do not meet its server.
@@ -175,7 +175,7 @@ public class PromoTests : IDisposable
         Text[] rows = Go("MoreGame").GetComponentsInChildren<Text>();
         Assert.Equal(new[] { "StarRally", "FarmDays" }, rows.Select(t => t.text));
         Assert.Equal("StarRally", rows[0].transform.parent.GetComponent<Image>().sprite.name);
-        p.Do("click " + "UIGameController/MoreGame/Content/Item_MoreGame(Clone)");
+        p.Do("click UIGameController/MoreGame/Content/Item_MoreGame(Clone)");
         Assert.Contains("[OpenURL] market://details?id=com.example.starrally", p.Log.ToString());
         p.Do("send UIGameController PopMoreGame x");
         Assert.Null(Go("MoreGame"));
