@@ -46,12 +46,12 @@ public class ArchiveData
 
 
     /// <summary>
-    /// The map's button name itself is the PlayerPrefs key; MapIndex stores the reached level,
+    /// The map's button name itself is the PlayerPrefs key; MapLevel stores the reached level,
     /// which defaults to 1.
     /// </summary>
-    public void SetMapLevel(string MapName, int MapIndex)
+    public void SetMapLevel(string MapName, int MapLevel)
     {
-        SetLocalArchiveData(MapName, MapIndex);
+        SetLocalArchiveData(MapName, MapLevel);
     }
 
     public int GetMapLevel(string MapName)
@@ -289,9 +289,9 @@ public class ArchiveData
         return PlayerPrefs.GetString(key, defaultValue);
     }
 
-    private void DeletePrefsValue(string userName)
+    private void DeletePrefsValue(string key)
     {
-        PlayerPrefs.DeleteKey(userName);
+        PlayerPrefs.DeleteKey(key);
     }
 
 

@@ -21,16 +21,15 @@ public class GamePlayData
     public static void SaveCloudData()
     {
 
-        int v = ArchiveData.GetInstance().GetLocalSavedVersion();
+        int localSavedV = ArchiveData.GetInstance().GetLocalSavedVersion();
         if(PlayFabManager.instance != null && PlayFabManager.instance.isFirstDownDownData)
         {
-            v = v + 1;
-            ArchiveData.GetInstance().SetLocalSavedVersion(v);
+            localSavedV = localSavedV + 1;
+            ArchiveData.GetInstance().SetLocalSavedVersion(localSavedV);
         }
 
-        int savedDataVersion = PlayFabManager.instance != null ? PlayFabManager.instance.playfabDataSavedVersion : 0;
-        string w = PlayerPrefs.GetString("weapon");
-        int m = ArchiveData.GetInstance().GetPlayerMoney();
+        string weaponName = PlayerPrefs.GetString("weapon");
+        int playerMoney = ArchiveData.GetInstance().GetPlayerMoney();
         string maplevels = string.Empty;
         string maplocks = string.Empty;
         int headshot = ArchiveData.GetInstance().GetHeadshotNum();
@@ -48,11 +47,11 @@ public class GamePlayData
             maplocks += ((i == 1) ? string.Empty : ",") + ((i < 5) ? "1" : ArchiveData.GetInstance().GetIsUnLockedNum("ChooseMapBtn" + i).ToString());
         }
 
-        int savedV = v <= 0 ? 1 : v;
+        int savedV = localSavedV <= 0 ? 1 : localSavedV;
 
         string saveData = string.Format("\"SavedDataVersion\":{0}, \"Weapon\":\"{1}\",\"PlayerMoney\":{2}, \"PlayerMapLevel\":\"{3}\", " +
             "\"MapIsUnlocked\":\"{4}\",\"HeadshotNum\":{5},\"KillNum\":{6},\"HeadIndex\":{7},\"IsNoAds\":{8},\"IsNeedDownLoadLeaderboard\":{9},\"Grenade\":{10}",
-            savedV, w, m, maplevels, maplocks, headshot, kill,headIndex,isNoAds,isNeedDownLeaderBorad,grenadeNum);
+            savedV, weaponName, playerMoney, maplevels, maplocks, headshot, kill,headIndex,isNoAds,isNeedDownLeaderBorad,grenadeNum);
         string saveDataStr = "{" + saveData + "}";
 
         if (PlayFabManager.instance != null && PlayFabManager.instance.isFirstDownDownData)
@@ -101,15 +100,15 @@ public class GamePlayData
                         string mapLevels = jsonResult[mapLevel].ToString();
                         Debug.Log(mapLevels + "  mapLevels");
                         string[] levels = mapLevels.Split(',');
-                        int k = 1;
+                        int levelMapIndex = 1;
                         foreach (string item_ in levels)
                         {
                             int levelNum = 0;
 
                             if (int.TryParse(item_, out levelNum))
                             {
-                                ArchiveData.GetInstance().SetMapLevel("ChooseMapBtn" + k, levelNum);
-                                k = k + 1;
+                                ArchiveData.GetInstance().SetMapLevel("ChooseMapBtn" + levelMapIndex, levelNum);
+                                levelMapIndex = levelMapIndex + 1;
                             }
 
                         }
@@ -117,15 +116,15 @@ public class GamePlayData
                         string mapLocked = jsonResult[mapIsLocked].ToString();
                         Debug.Log(mapLocked + "  maplocks");
                         string[] locks = mapLocked.Split(',');
-                        int kk = 1;
+                        int lockMapIndex = 1;
                         foreach (string item_ in locks)
                         {
                             int lockedNum = 0;
 
                             if (int.TryParse(item_, out lockedNum))
                             {
-                                ArchiveData.GetInstance().SetIsUnLockedNum("ChooseMapBtn" + kk, lockedNum);
-                                kk = kk + 1;
+                                ArchiveData.GetInstance().SetIsUnLockedNum("ChooseMapBtn" + lockMapIndex, lockedNum);
+                                lockMapIndex = lockMapIndex + 1;
                             }
 
                         }

@@ -145,9 +145,9 @@ public class PlayFabManager : MonoBehaviour
     {
         GetTitleDataRequest request = new GetTitleDataRequest() { Keys = new List<string> { "UnityAdsPercentage_Interstitial", "UnityAdsPercentage_RewardVideo", "UnityAdsFirstCountryCode", "AdHighlyRecommentedMessage" } };
         PlayFabClientAPI.GetTitleData(request, GetTitleDataResult,
-a => {
+error => {
     Debug.LogError("Got error getting Regular Title Data:");
-    PlayFabFailedCalllBack(a);
+    PlayFabFailedCalllBack(error);
 });
     }
 
@@ -254,7 +254,7 @@ a => {
            
                 UpdateDisplayName(randomPlayerName,true);
 
-                int headIndex = GetHeadIconIndex(true);
+                GetHeadIconIndex(true);
             }
         }
     }
@@ -751,14 +751,14 @@ a => {
 
         List<StatisticUpdate> toBeUpdateinfoList = new List<StatisticUpdate>();
 
-        StatisticUpdate s = new StatisticUpdate() { StatisticName = targetLeaderboardName, Value = updateValue };
-        toBeUpdateinfoList.Add(s);
+        StatisticUpdate statisticUpdate = new StatisticUpdate() { StatisticName = targetLeaderboardName, Value = updateValue };
+        toBeUpdateinfoList.Add(statisticUpdate);
         Debug.Log("UpdatePlayerStatistics    " + targetLeaderboardName);
         if ((toBeUpdateinfoList != null) && (toBeUpdateinfoList.Count > 0))
         {
             // The list always holds exactly one update here, so the count check never fails.
-            var request1 = new UpdatePlayerStatisticsRequest() { Statistics = toBeUpdateinfoList };
-            PlayFabClientAPI.UpdatePlayerStatistics(request1, result =>
+            var request = new UpdatePlayerStatisticsRequest() { Statistics = toBeUpdateinfoList };
+            PlayFabClientAPI.UpdatePlayerStatistics(request, result =>
             {
                 Debug.Log("Complete");
             },
@@ -791,9 +791,9 @@ a => {
         PlayFabClientAPI.WriteTitleEvent(request, resut => {
             Debug.Log(resut.EventId);
         },
-        a => {
+        error => {
             Debug.LogError("Got error Write Player Event  Title Data:");
-            PlayFabFailedCalllBack(a);
+            PlayFabFailedCalllBack(error);
         });
     }
 
@@ -811,9 +811,9 @@ a => {
             SetSelfName(displayNmae);
             Debug.LogError(displayNmae);
             var request = new UpdateUserTitleDisplayNameRequest() { DisplayName = displayNmae };
-            PlayFabClientAPI.UpdateUserTitleDisplayName(request, resultCallback => {
-                Debug.Log("Update DisPlayName Success   " + resultCallback.DisplayName);
-                selfDisPlayName = resultCallback.DisplayName;
+            PlayFabClientAPI.UpdateUserTitleDisplayName(request, result => {
+                Debug.Log("Update DisPlayName Success   " + result.DisplayName);
+                selfDisPlayName = result.DisplayName;
                 SetSelfName(selfDisPlayName);
             }, PlayFabFailedCalllBack);
         }
@@ -899,18 +899,16 @@ a => {
 
         // The remote JSON must contain ShowInterval, IsStartRecommented and AdContent. int.Parse
         // throws on non-numeric values and stops the rest of the title-data handling.
-        int showIntervalCount = int.Parse(jsonData["ShowInterval"].ToString());
-
-        showInterval = showIntervalCount;
+        showInterval = int.Parse(jsonData["ShowInterval"].ToString());
 
         int isFirstShowHighRecommented= int.Parse(jsonData["IsStartRecommented"].ToString());
         Debug.LogError("Load Data   " + isFirstShowHighRecommented);
         LoadingOnces.Instance.isFirstAppShowHighRecommented = (isFirstShowHighRecommented>0? true:false);
         isHighlyRecommentedDataAlreadyDownload = true;
-        PlayFab.Json.JsonArray jb =(PlayFab.Json.JsonArray) jsonData["AdContent"];
+        PlayFab.Json.JsonArray adContent =(PlayFab.Json.JsonArray) jsonData["AdContent"];
 
  
-        foreach (object recommentedStr in jb)
+        foreach (object recommentedStr in adContent)
         {
             var recommentedObj = PlayFab.Json.PlayFabSimpleJson.DeserializeObject<PlayFab.Json.JsonObject>(recommentedStr.ToString());
             string recommentedPackageName = recommentedObj["RecommentedPackageName"].ToString();

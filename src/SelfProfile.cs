@@ -175,8 +175,7 @@ public class SelfProfile : UIBaseWindow
 
     private void UpdateSelfInfo()
     {
-        int currentImageIndex = -1;
-        currentImageIndex = PlayFabManager.instance.GetHeadIconIndex();
+        int currentImageIndex = PlayFabManager.instance.GetHeadIconIndex();
         _selfHeadImg.sprite = ResourceManager.GetInstance().GetHeadSprite(currentImageIndex);
         _selfCoinNumTxt.text = ArchiveData.GetInstance().GetPlayerMoney() +"";
         // Missing rank info gives 0, which SetTxtContent shows as "---".
