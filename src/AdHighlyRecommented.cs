@@ -18,7 +18,7 @@ public class AdHighlyRecommented : MonoBehaviour
     private Button _selfAppBtn;
     public Sprite teamSprite;
 
-    private AdHighlyRecommentedMessage adhrm;
+    private AdHighlyRecommentedMessage _recommentedMessage;
 
     private Tweener _animationTweener;
 
@@ -57,16 +57,16 @@ public class AdHighlyRecommented : MonoBehaviour
     private void ShowAdHighlyRecommented()
     {
         _recommentedSonTrans.transform.gameObject.SetActive(true);
-        adhrm = new AdHighlyRecommentedMessage();
+        _recommentedMessage = new AdHighlyRecommentedMessage();
         if (PlayFabManager.instance.adHighRecommentedMessageList.Count > 0 && PlayFabManager.instance.isAdHighlyRecommentedImgDownLoadSuccess)
         {
-            adhrm = PlayFabManager.instance.adHighRecommentedMessageList[0];
+            _recommentedMessage = PlayFabManager.instance.adHighRecommentedMessageList[0];
         }
         else
         {
-            adhrm.imageSprite = teamSprite;
+            _recommentedMessage.imageSprite = teamSprite;
         }
-        UpdateRecommentedMessage(adhrm);
+        UpdateRecommentedMessage(_recommentedMessage);
         DoAnimations();
     }
 
@@ -76,9 +76,9 @@ public class AdHighlyRecommented : MonoBehaviour
         return;
     }
 
-    private void UpdateRecommentedMessage(AdHighlyRecommentedMessage adhrm)
+    private void UpdateRecommentedMessage(AdHighlyRecommentedMessage message)
     {
-        _recommentedImg.sprite = adhrm.imageSprite;
+        _recommentedImg.sprite = message.imageSprite;
     }
 
     void OnClickOpenBtn()

@@ -29,8 +29,8 @@ public class FlipNativeAd : MonoBehaviour
         tweenScale.method = UITweener.Method.EaseInOut;
         tweenScale.onFinished.Add(new EventDelegate(delegate()
         {
-            TweenScale tweenScale2 = TweenScale.Begin(flipObject, flipDuration, new Vector3(1f, 1f, 1f));
-            tweenScale2.ignoreTimeScale = true;
+            TweenScale tweenScaleBack = TweenScale.Begin(flipObject, flipDuration, new Vector3(1f, 1f, 1f));
+            tweenScaleBack.ignoreTimeScale = true;
         }));
     }
 

@@ -183,10 +183,10 @@ namespace TelneDor.Services.Promotion
         /// </summary>
         IEnumerator SyncServer() {
             #region
-            Dictionary<string, string> dic = new Dictionary<string, string>();
-            string encoding = "CLIENT_ID:CLIENT_SECRET";
-            dic.Add("Authorization", "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(encoding)));
-            dic.Add("HttpMethod", "POST");
+            Dictionary<string, string> headers = new Dictionary<string, string>();
+            string credentials = "CLIENT_ID:CLIENT_SECRET";
+            headers.Add("Authorization", "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(credentials)));
+            headers.Add("HttpMethod", "POST");
             #endregion
 
             PromotionReqParams promotionReqParams = new PromotionReqParams();
@@ -196,7 +196,7 @@ namespace TelneDor.Services.Promotion
             promotionReqParams.version = _version;
 
             float time =Time.realtimeSinceStartup;
-            WWW www = new WWW(serverUrl, Encoding.UTF8.GetBytes(JsonUtility.ToJson(promotionReqParams)), dic);
+            WWW www = new WWW(serverUrl, Encoding.UTF8.GetBytes(JsonUtility.ToJson(promotionReqParams)), headers);
             yield return www;
 
             Debug.Log("time SyncServer:" + (Time.realtimeSinceStartup - time));
@@ -314,11 +314,11 @@ namespace TelneDor.Services.Promotion
         }
         private void TriggerAdsIconDownLoadEvent()
         {
-            foreach (var aciled in adsIconLoadEventDic)
+            foreach (var entry in adsIconLoadEventDic)
             {
-                if (aciled.Key.gameObject.activeSelf)
+                if (entry.Key.gameObject.activeSelf)
                 {
-                    aciled.Value();
+                    entry.Value();
                 }
             }
         }
@@ -346,11 +346,11 @@ namespace TelneDor.Services.Promotion
         }
         private void TriggerAdsPromotionDownLoadEvent()
         {
-            foreach (var aciled in promotionIconLoadEventDic)
+            foreach (var entry in promotionIconLoadEventDic)
             {
-                if (aciled.Key.gameObject.activeSelf)
+                if (entry.Key.gameObject.activeSelf)
                 {
-                    aciled.Value();
+                    entry.Value();
                 }
             }
         }
@@ -459,8 +459,7 @@ namespace TelneDor.Services.Promotion
 
         public static Sprite ChangeTextureToSprite(Texture2D texture)
         {
-            Sprite useSprite = Sprite.Create(texture, new Rect(0, 0, (float)texture.width, (float)texture.height), new Vector2(0.5f, 0.5f));
-            return useSprite;
+            return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         }
 
         SaveFile saveFile;
