@@ -29,11 +29,10 @@ public class Bullet_M79 : MonoBehaviour{
         float distance = Vector3.Distance(startPosition, endPosition);
         float tempTime = distance / speed;
         float upTime = tempTime / 2;
-        float downTime = tempTime / 2;
         // With g at -10 and 1 second up, verticalSpeed is -10, giving atan(-1), or -45 degrees.
         verticalSpeed = g * upTime;
         float tanValue = verticalSpeed / speed;
-        double retAngle = System.Math.Atan((double)(tanValue));
+        double retAngle = System.Math.Atan(tanValue);
         angle = (float)(180 / System.Math.PI * retAngle);
         transform.eulerAngles =  new Vector3(-angle, transform.eulerAngles.y, transform.eulerAngles.z);
         angleSpeed = angle / upTime;
@@ -60,7 +59,6 @@ public class Bullet_M79 : MonoBehaviour{
     void LateUpdate()
     {
         time += Time.deltaTime;
-        float v_speed = verticalSpeed - g * time;
         transform.Translate(transform.forward * speed * Time.deltaTime, Space.World);
         if (Mathf.Abs(Vector3.Distance(transform.position, pointB)) < 1 && !isBoom)
         {

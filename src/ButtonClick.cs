@@ -20,7 +20,7 @@ public class ButtonClick : MonoBehaviour
 
     private void OnButtonClick()
     {
-        if ((int)EventId != 0)
+        if (EventId != VPGameEvent.NONE)
         {
             LeanTween.dispatchEvent((int)EventId);
         }

@@ -59,14 +59,14 @@ public class ChangeWeaponPlane : MonoBehaviour
         int needToCreateNum = targetNum - curNum;
         for (int i = 0; i < needToCreateNum; i++)
         {
-            WeaponItem_Profile curHeadSpriteItem = GameObject.Instantiate<WeaponItem_Profile>(_weaponItemPrefab);
+            WeaponItem_Profile curWeaponItem = GameObject.Instantiate<WeaponItem_Profile>(_weaponItemPrefab);
             // SetParent keeps the world transform, so scale, position and rotation are reset to
             // sit in the grid.
-            curHeadSpriteItem.transform.SetParent(_weaponContent.transform);
-            curHeadSpriteItem.transform.localScale = Vector3.one;
-            curHeadSpriteItem.transform.localPosition = Vector3.zero;
-            curHeadSpriteItem.transform.localEulerAngles = Vector3.zero;
-            _profileWeaponItemList.Add(curHeadSpriteItem);
+            curWeaponItem.transform.SetParent(_weaponContent.transform);
+            curWeaponItem.transform.localScale = Vector3.one;
+            curWeaponItem.transform.localPosition = Vector3.zero;
+            curWeaponItem.transform.localEulerAngles = Vector3.zero;
+            _profileWeaponItemList.Add(curWeaponItem);
         }
     }
     // Update is called once per frame

@@ -8,9 +8,9 @@ public class DamageInfo{//伤害信息
     public Collider hit;
     public Vector3 force;
 
-    public DamageInfo(float d, Collider h, Vector3 f) {
-        damage = d;
-        hit = h;
-        force = f;
+    public DamageInfo(float damage, Collider hit, Vector3 force) {
+        this.damage = damage;
+        this.hit = hit;
+        this.force = force;
     }
 }

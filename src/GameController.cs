@@ -51,7 +51,7 @@ public class GameController : MonoBehaviour, EventListener{
     /// Maps each spawn point to the number of enemies already placed there, so spawns spread
     /// evenly.
     /// </summary>
-    protected Dictionary<Transform, int> unusedT;
+    protected Dictionary<Transform, int> spawnCountByPoint;
 
     protected int reward;
 
@@ -142,10 +142,10 @@ public class GameController : MonoBehaviour, EventListener{
             }
         }
 
-        unusedT = new Dictionary<Transform, int>();
+        spawnCountByPoint = new Dictionary<Transform, int>();
         foreach (Transform t in enemiesSpwanPosition)
         {
-            unusedT.Add(t, 0);
+            spawnCountByPoint.Add(t, 0);
         }
 
         SetGameStatu(GameStatu.INIT);
@@ -245,7 +245,7 @@ public class GameController : MonoBehaviour, EventListener{
         vp_GlobalEvent<int>.Send("UpdateEnemyRemain", enemiesCount - enemyDeathCounter);
     }
 
-    void OnGamePause(LTEvent obj)
+    void OnGamePause(LTEvent evt)
     {
         vp_TimeUtility.Paused = !vp_TimeUtility.Paused;
         vp_Utility.Activate(rt_Pause.gameObject, vp_TimeUtility.Paused);
@@ -306,7 +306,7 @@ public class GameController : MonoBehaviour, EventListener{
             int step = 0;
             while (step < 1000)
             {
-                if (unusedT[enemiesSpwanPosition[ran]] < canSpwanTime)
+                if (spawnCountByPoint[enemiesSpwanPosition[ran]] < canSpwanTime)
                 {
                     spTransform = enemiesSpwanPosition[ran];
                     break;
@@ -330,7 +330,7 @@ public class GameController : MonoBehaviour, EventListener{
                 enemy.SendMessage("SetIdleBehavioueType", ParagonAI.BaseScript.IdleBehaviour.Wander);
             }
             enemyGenerated++;
-            unusedT[spTransform]++;
+            spawnCountByPoint[spTransform]++;
         }
         LivePeople += toSpawnCount;
         alreadySpawnEnemyCount += toSpawnCount;

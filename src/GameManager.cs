@@ -168,17 +168,17 @@ public class GameManager : MonoBehaviour, EventListener
     public void AddWeaponUnits(WeaponItem wi, int num)
     {
         // The result is ignored, so units refused by the inventory are lost without notice.
-        bool isCanAdd = _vp_player.GetComponent<vp_PlayerInventory>().TryGiveUnits(wi._bulletType as vp_UnitType, num);
+        _vp_player.GetComponent<vp_PlayerInventory>().TryGiveUnits(wi._bulletType as vp_UnitType, num);
     }
 
     /// <summary>
     /// 从对象池里拿东西
     /// </summary>
-    /// <param name="obj"></param>
+    /// <param name="prefab"></param>
     /// <returns></returns>
-    public GameObject SpawnPool_Spawn(Transform obj)
+    public GameObject SpawnPool_Spawn(Transform prefab)
     {
-        return _spawnPool.Spawn(obj).gameObject;
+        return _spawnPool.Spawn(prefab).gameObject;
     }
 
     /// <summary>
@@ -193,9 +193,9 @@ public class GameManager : MonoBehaviour, EventListener
     /// <summary>
     /// 创建拾起枪的时候的道具
     /// </summary>
-    /// <param name="vc"></param>
+    /// <param name="position"></param>
     /// <param name="weaponName"></param>
-    public void CreatePickUpWeaponItem(Vector3 vc, string weaponName)
+    public void CreatePickUpWeaponItem(Vector3 position, string weaponName)
     {
         // No pickup drops once fewer than one person is left alive.
         if (GameController.instance && (GameController.instance.GetLivePeople() < 1))
@@ -206,26 +206,25 @@ public class GameManager : MonoBehaviour, EventListener
         GameObject pickUpWeaponItem = SpawnPool_Spawn(ResourceManager.GetInstance().GetPickUpWeaponItem(weaponName).transform);
         pickUpWeaponItem.transform.localScale = Vector3.one;
         // Raised 0.7 units so the pickup sits above the point where it dropped.
-        pickUpWeaponItem.transform.position = vc + new Vector3(0, 0.7f, 0);
+        pickUpWeaponItem.transform.position = position + new Vector3(0, 0.7f, 0);
         pickUpWeaponItem.transform.rotation = Quaternion.identity;
     }
 
     /// <summary>
     /// 拾起枪支
     /// </summary>
-    /// <param name="obj"></param>
+    /// <param name="pickUpItem"></param>
     /// <param name="weaponName"></param>
-    void PickUpWeapon(GameObject obj, string weaponName, int weaponIndex)
+    void PickUpWeapon(GameObject pickUpItem, string weaponName, int weaponIndex)
     {
         // An index outside the weapon list gives no weapon, but the pickup is still returned to
         // the pool below.
         if (WeaponManager.Instance && (WeaponManager.Instance.weapons.Count > weaponIndex))
         {
-            int index = weaponIndex;
-            _weaponHandle.m_PlayerHandle.AddItem.Try(new object[] { WeaponManager.Instance.weapons[index].type, 1 });
+            _weaponHandle.m_PlayerHandle.AddItem.Try(new object[] { WeaponManager.Instance.weapons[weaponIndex].type, 1 });
             _weaponHandle.m_PlayerHandle.SetWeaponByName.Try(weaponName);
         }
-        SpawnPool_DesSPawn(obj.transform);
+        SpawnPool_DesSPawn(pickUpItem.transform);
     }
 
     public void OnDestroy()

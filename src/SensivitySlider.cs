@@ -19,9 +19,8 @@ public class SensivitySlider : MonoBehaviour {
     }
 
     void OnSliderValueChanged(float value) {
-        float val = 0.05f;
         // Listeners never receive less than 0.05. For example, 0.02 is sent as 0.05.
-        val = value < 0.05f ? 0.05f : value;
+        float val = value < 0.05f ? 0.05f : value;
         EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent<float>("ON_SENSITIVITY_VALUE_CHANGED_EVENT", val);
         // The label shows the raw value as a truncated percent, so 0.456 shows "45".
         _textSensitivity.text = (int)(value * 100) + string.Empty;
