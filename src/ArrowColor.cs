@@ -28,8 +28,8 @@ public class ArrowColor : MonoBehaviour
     /// </summary>
     void ChangeImageIsOpaque()
     {
-        bool isOpaque = isToUnOpaque? _changeTimes % 2 == 0 : _changeTimes % 2 == 1;
-        _changeColorImg.color = !isOpaque ? Color.white : Color.white + new Color(1,1,1,-150.0f/255.0f);
+        bool isUnOpaque = isToUnOpaque? _changeTimes % 2 == 0 : _changeTimes % 2 == 1;
+        _changeColorImg.color = !isUnOpaque ? Color.white : Color.white + new Color(1,1,1,-150.0f/255.0f);
         _changeTimes++;
     }
 

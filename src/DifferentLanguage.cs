@@ -15,10 +15,10 @@ public class DifferentLanguage : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        Del();
+        SetLanguageText();
     }
 
-    private void Del()
+    private void SetLanguageText()
     {
         selfTxt = this.gameObject.GetComponent<Text>();
         // The language is read once at Start, so a later language change does not refresh this

@@ -128,9 +128,7 @@ public class EventManager
     {
         if (CheckIsCanRemoveListener(eventCode, listener))
         {
-            System.Delegate delegateTemp = (System.Action<T>)eventDict[eventCode] - listener;
-
-            eventDict[eventCode] = delegateTemp;
+            eventDict[eventCode] = (System.Action<T>)eventDict[eventCode] - listener;
         }
     }
 
@@ -176,10 +174,10 @@ public class EventManager
                 {
                     throw new System.Exception(string.Format("triggerEvnet {0} error : eventCode of parameters are not match.", eventCode));
                 }
-                System.Action a = (System.Action)delegateList[i];
+                System.Action listener = (System.Action)delegateList[i];
                 try
                 {
-                    a();
+                    listener();
                 }
 
                 catch (System.Exception ex)
@@ -215,11 +213,11 @@ public class EventManager
                     throw new System.Exception(string.Format("triggerEvnet {0} error : eventCode of parameters are not match. Needed type {1}, given p1 type {2}.",
                         eventCode, delegateList[i].GetType(), params01.GetType()));
                 }
-                System.Action<T> a = (System.Action<T>)delegateList[i];
+                System.Action<T> listener = (System.Action<T>)delegateList[i];
 
                 try
                 {
-                    a(params01);
+                    listener(params01);
                 }
 
                 catch (System.Exception ex)
@@ -251,11 +249,11 @@ public class EventManager
                     throw new System.Exception(string.Format("triggerEvnet {0} error : eventCode of parameters are not match. Needed type{1}, given p1 p2 type [{2}], [type{3}].",
                         new object[] { eventCode, delegateList[i].GetType(), params01.GetType(), params02.GetType() }));
                 }
-                System.Action<T, U> a = (System.Action<T, U>)delegateList[i];
+                System.Action<T, U> listener = (System.Action<T, U>)delegateList[i];
 
                 try
                 {
-                    a(params01, params02);
+                    listener(params01, params02);
                 }
 
                 catch (System.Exception ex)
@@ -288,11 +286,11 @@ public class EventManager
                     throw new System.Exception(string.Format("triggerEvnet {0} error : eventCode of parameters are not match. Needed type{1}, given p1 p2 p3 type [{2}], [type{3}],[4].",
                         new object[] { eventCode, delegateList[i].GetType(), params01.GetType(), params02.GetType(), params03.GetType() }));
                 }
-                System.Action<T, U, K> a = (System.Action<T, U, K>)delegateList[i];
+                System.Action<T, U, K> listener = (System.Action<T, U, K>)delegateList[i];
 
                 try
                 {
-                    a(params01, params02, params03);
+                    listener(params01, params02, params03);
                 }
 
                 catch (System.Exception ex)
@@ -326,10 +324,10 @@ public class EventManager
                     throw new System.Exception(string.Format("triggerEvnet {0} error : eventCode of parameters are not match. Needed type{1}, given p1 p2 p3 type [{2}], [type{3}],[4].",
                         new object[] { eventCode, delegateList[i].GetType(), params01.GetType(), params02.GetType(), params03.GetType(), params04.GetType() }));
                 }
-                System.Action<T, U, K, M> a = (System.Action<T, U, K, M>)delegateList[i];
+                System.Action<T, U, K, M> listener = (System.Action<T, U, K, M>)delegateList[i];
                 try
                 {
-                    a(params01, params02, params03, params04);
+                    listener(params01, params02, params03, params04);
                 }
 
                 catch (System.Exception ex)

@@ -99,12 +99,11 @@ public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointe
     /// </summary>
     public static void OnToggleValueChangedListener(Toggle toggle, Action<bool> listener,bool isNeedClickAudio = true)
     {
-        Toggle button = toggle;
-        if (button == null)
+        if (toggle == null)
         {
             return;
         }
-        button.onValueChanged.AddListener((value) =>
+        toggle.onValueChanged.AddListener((value) =>
         {
             if (isNeedClickAudio)
             {
@@ -137,12 +136,11 @@ public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointe
     //按钮事件封装, 注册, 带参数
     public static void OnClickAddListener<T>(Button button, Action<T> listener, T p1)
     {
-        Button buttonComponent = button;
-        if (buttonComponent == null)
+        if (button == null)
         {
             return;
         }
-        buttonComponent.onClick.AddListener(() =>
+        button.onClick.AddListener(() =>
         {
             listener(p1);
         });
@@ -152,12 +150,11 @@ public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointe
     //按钮事件封装, 注册, 带两个参数
     public static void OnClickAddListener<T, U>(Button button, Action<T, U> listener, T p1, U p2)
     {
-        Button buttonComponent = button;
-        if (buttonComponent == null)
+        if (button == null)
         {
             return;
         }
-        buttonComponent.onClick.AddListener(() =>
+        button.onClick.AddListener(() =>
         {
             listener(p1, p2);
         });
@@ -166,12 +163,11 @@ public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointe
     //按钮事件封装, 注册, 带三个参数
     public static void OnClickAddListener<T, U,K>(Button button, Action<T, U, K> listener, T p1, U p2,K p3)
     {
-        Button buttonComponent = button;
-        if (buttonComponent == null)
+        if (button == null)
         {
             return;
         }
-        buttonComponent.onClick.AddListener(() =>
+        button.onClick.AddListener(() =>
         {
             listener(p1, p2, p3);
         });
@@ -184,7 +180,7 @@ public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointe
 
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = type;
-        entry.callback.AddListener((BaseEventData) => { listener(); });
+        entry.callback.AddListener((eventData) => { listener(); });
         trigger.triggers.Add(entry);
     }
     //事件监听封装,带参数的事件监听
@@ -194,7 +190,7 @@ public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointe
 
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = type;
-        entry.callback.AddListener((BaseEventData) => { listener(p1); });
+        entry.callback.AddListener((eventData) => { listener(p1); });
         trigger.triggers.Add(entry);
     }
 
@@ -205,7 +201,7 @@ public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointe
 
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = type;
-        entry.callback.AddListener((BaseEventData) => { listener(p1, p2); });
+        entry.callback.AddListener((eventData) => { listener(p1, p2); });
         trigger.triggers.Add(entry);
     }
 
@@ -216,7 +212,7 @@ public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointe
 
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = type;
-        entry.callback.AddListener((BaseEventData) => { listener(p1, p2, p3); });
+        entry.callback.AddListener((eventData) => { listener(p1, p2, p3); });
         trigger.triggers.Add(entry);
     }
 }

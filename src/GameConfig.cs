@@ -9,7 +9,7 @@ public class GameConfig
     }
 
     //项目参考的屏幕宽高比
-    public static readonly float standard_aspect = (float)(1920f / 1080f);
+    public static readonly float standard_aspect = 1920f / 1080f;
 
     #region 代码段
     public static readonly bool isDebuged = true; // 是否是调试模式

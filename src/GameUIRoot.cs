@@ -22,9 +22,9 @@ public class GameUIRoot : MonoBehaviour
         // The background canvas sits at sorting order 99 regardless of scene order.
         if (gameObject.name == "UIRootBack")
         {
-            Canvas rtemp = GameUtility.FindDeepChild<Canvas>(this.gameObject, "UIRootBackBackground");
-            rtemp.overrideSorting = true;
-            rtemp.sortingOrder = 99;
+            Canvas backgroundCanvas = GameUtility.FindDeepChild<Canvas>(this.gameObject, "UIRootBackBackground");
+            backgroundCanvas.overrideSorting = true;
+            backgroundCanvas.sortingOrder = 99;
         }
 
         // The help layer hides the ad and reward video buttons, both the direct children of Top
@@ -45,7 +45,7 @@ public class GameUIRoot : MonoBehaviour
     /// Switches the front canvas to camera space for any type except the enum default, and to
     /// overlay for the default. Does nothing if UIRootFront is absent.
     /// </summary>
-    private void SetCameraBlurRadius(UIType uiType)
+    private void SetFrontCanvasRenderMode(UIType uiType)
     {
         GameObject rootObj = GameObject.Find("UIRootFront");
         if (rootObj == null)
@@ -77,7 +77,7 @@ public class GameUIRoot : MonoBehaviour
         UIBaseWindow window = UIWindowManager.GetInstance().GetWindow(type);
         windowStack.Push(window);
         window.uiWindowPanel.OnEnter(this.transform,onEnter);
-        SetCameraBlurRadius(type);
+        SetFrontCanvasRenderMode(type);
     }
     /// <summary>
     /// Throws InvalidOperationException on an empty stack.

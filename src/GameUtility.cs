@@ -176,11 +176,8 @@ public class GameUtility : MonoBehaviour
     /// </summary>
     public static string SecondToMinute(int time)
     {
-        string str = string.Empty;
         int fen = 0;
         int miao = time;
-
-        miao = Convert.ToInt32(time);
 
         if (miao >= 60)
         {

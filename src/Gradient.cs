@@ -40,13 +40,9 @@ using UnityEngine.Serialization;
               return;
 
           // Both bounds start at the first vertex and are widened by the scan below.
-          float bottomY;
-          UIVertex uiVertex = vertexList[0];
-          bottomY = uiVertex.position.y;
+          float bottomY = vertexList[0].position.y;
 
-          float topY;
-          UIVertex uiVertex2 = vertexList[0];
-          topY = uiVertex2.position.y;
+          float topY = vertexList[0].position.y;
          
           for (int i = start; i < end; i++)
           {

@@ -17,7 +17,7 @@ public class LoadingScenesManager {
     /// <summary>
     /// 异步加载操作
     /// </summary>
-    private AsyncOperation newao;
+    private AsyncOperation loadOperation;
     /// <summary>
     /// 异步加载完毕后的回调
     /// </summary>
@@ -44,14 +44,14 @@ public class LoadingScenesManager {
 	}
     public IEnumerator LoadScene()
     {
-        newao = SceneManager.LoadSceneAsync("Game");
+        loadOperation = SceneManager.LoadSceneAsync("Game");
         // Holds activation so the scene loads in the background without switching yet.
-        newao.allowSceneActivation = false;
+        loadOperation.allowSceneActivation = false;
         // Unity reports progress stopping at 0.9 while activation is held, so waiting for 1.0
         // would never end.
-        while (newao.progress < 0.9f)
+        while (loadOperation.progress < 0.9f)
             yield return null;
-        newao.allowSceneActivation = true;
+        loadOperation.allowSceneActivation = true;
     }
     public void LoadStartScene()
     {        

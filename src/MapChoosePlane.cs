@@ -103,11 +103,11 @@ public class MapChoosePlane :  UIBaseWindow , EventListener
             OnClickSettingBtn();
         }
 
-        GameObject tempa = this.gameObject;
+        GameObject planeObject = this.gameObject;
         gmTerminator.gm.gmst_keydown(delegate ()
         {
             gmTerminator.gm.gmst_showNowSencen();
-            gmTerminator.gm.gmst_getGameObjectScript(tempa);
+            gmTerminator.gm.gmst_getGameObjectScript(planeObject);
         });
 
     }

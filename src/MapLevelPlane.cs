@@ -178,8 +178,8 @@ public class MapLevelPlane : MonoBehaviour
         float deltaWidth = screenWidth - _leftContent.GetComponent<RectTransform>().rect.width - _mapContent.GetComponent<RectTransform>().rect.width;
         float residuaelWidth = (deltaWidth - Math.Abs(middleLevelToRightPixelUnit)) / 2;
 
-        float rightContentWidth = screenWidth - _mapContent.GetComponent<RectTransform>().rect.width - residuaelWidth - Math.Abs(middleLevelToRightPixelUnit);
-        _leftContent.GetComponent<RectTransform>().sizeDelta = new Vector2(rightContentWidth, _leftContent.GetComponent<RectTransform>().sizeDelta.y);
+        float leftContentWidth = screenWidth - _mapContent.GetComponent<RectTransform>().rect.width - residuaelWidth - Math.Abs(middleLevelToRightPixelUnit);
+        _leftContent.GetComponent<RectTransform>().sizeDelta = new Vector2(leftContentWidth, _leftContent.GetComponent<RectTransform>().sizeDelta.y);
         _mapContent.GetComponent<RectTransform>().anchoredPosition = new Vector2(middleLevelToRightPixelUnit - residuaelWidth, 0);
     }
 
@@ -214,8 +214,8 @@ public class MapLevelPlane : MonoBehaviour
     {
 		// Indices are 1-based, so _mapLevelList[k] holds level k+1.
 		for (int i = 0; i < _eachMapLevel; i++) {
-            GameObject obj = Instantiate(_levelTogglePrefab) as GameObject;
-            MapLevelToggle mapLevelToggle = obj.GetComponent<MapLevelToggle>();
+            GameObject levelToggleObj = Instantiate(_levelTogglePrefab);
+            MapLevelToggle mapLevelToggle = levelToggleObj.GetComponent<MapLevelToggle>();
             ToggleGroup levelToggleGroup = _mapLevelGrid.transform.transform.GetComponent<ToggleGroup>();
             if (mapLevelToggle != null)
             {
@@ -224,9 +224,9 @@ public class MapLevelPlane : MonoBehaviour
                 mapLevelToggle._mapToggle.group = levelToggleGroup;
             }
             // Setting parent keeps the world transform, so z and scale are reset afterwards.
-            obj.transform.parent = _mapLevelGrid.transform;
-            obj.transform.localPosition = new Vector3(obj.transform.localPosition.x, obj.transform.localPosition.y, 0);
-            obj.transform.localScale = Vector3.one;
+            levelToggleObj.transform.parent = _mapLevelGrid.transform;
+            levelToggleObj.transform.localPosition = new Vector3(levelToggleObj.transform.localPosition.x, levelToggleObj.transform.localPosition.y, 0);
+            levelToggleObj.transform.localScale = Vector3.one;
 		}
 	}
 

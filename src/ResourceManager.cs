@@ -11,7 +11,7 @@ public class ResourceManager
 
 
 
-    private static ResourceManager urmIst = null;
+    private static ResourceManager instance = null;
 
     List<string> _countryCodeList;
     public string localUIPath = "UIInterface/";
@@ -22,11 +22,11 @@ public class ResourceManager
     /// </summary>
     public static ResourceManager GetInstance()
     {
-        if (urmIst == null)
+        if (instance == null)
         {
-            urmIst = new ResourceManager();
+            instance = new ResourceManager();
         }
-        return urmIst;
+        return instance;
     }
     public List<AudioClip> GetAllAudioClip()
     {
@@ -104,8 +104,7 @@ public class ResourceManager
     }
     public GameObject GetPickUpWeaponItem(string itemName)
     {
-        string resName = itemName;
-        return Resources.Load<GameObject>("Game/PickUpWeapons/" + resName);
+        return Resources.Load<GameObject>("Game/PickUpWeapons/" + itemName);
     }
 
     public GameObject GetTips()
