@@ -9,7 +9,7 @@ public class StandInTween
     public static readonly Dictionary<int, StandInTween> running = new Dictionary<int, StandInTween>();
     public int id = ++lastId;
     public float duration, elapsed;
-    public int loops = 1, done;
+    public int loops = 1, loopsDone;
     public bool yoyo, begun;
     public Func<float, float> ease = p => p;
     public Action begin, complete;
@@ -33,7 +33,7 @@ public class StandInTween
     public void Restart(bool recapture)
     {
         elapsed = 0;
-        done = 0;
+        loopsDone = 0;
         if (recapture) begun = false; else if (begun) apply?.Invoke(ease(0));
         if (!running.ContainsKey(id)) Run(target);
     }
@@ -47,10 +47,10 @@ public class StandInTween
         elapsed += dt;
         while (elapsed >= duration)
         {
-            done++;
-            if (loops >= 0 && done >= loops || duration <= 0)
+            loopsDone++;
+            if (loops >= 0 && loopsDone >= loops || duration <= 0)
             {
-                apply?.Invoke(ease(yoyo && done % 2 == 0 ? 0 : 1));
+                apply?.Invoke(ease(yoyo && loopsDone % 2 == 0 ? 0 : 1));
                 Stop();
                 complete?.Invoke();
                 return false;
@@ -58,7 +58,7 @@ public class StandInTween
             elapsed -= duration;
         }
         float p = elapsed / duration;
-        apply?.Invoke(ease(yoyo && done % 2 == 1 ? 1 - p : p));
+        apply?.Invoke(ease(yoyo && loopsDone % 2 == 1 ? 1 - p : p));
         return true;
     }
 }

@@ -56,7 +56,7 @@ namespace UnityEngine.Networking
         static readonly HttpClient Http = new HttpClient();
         public byte[] data;
         public string error;
-        public bool network, done;
+        public bool networkError, done;
         public readonly string Name;
 
         public Fetch(string url, string method, byte[] body, Dictionary<string, string> headers, Action<Fetch> onDone)
@@ -88,7 +88,7 @@ namespace UnityEngine.Networking
                         if (!resp.IsSuccessStatusCode) error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                     }
                 }
-                catch (Exception e) { error = e.Message; network = true; }
+                catch (Exception e) { error = e.Message; networkError = true; }
             });
             EngineLoop.AddUpdater(() =>
             {
@@ -141,8 +141,8 @@ namespace UnityEngine.Networking
         Fetch fetch;
         public DownloadHandler downloadHandler { get; set; }
         public UnityWebRequest(string url) { this.url = url; }
-        public bool isNetworkError => fetch != null && fetch.done && fetch.network;
-        public bool isHttpError => fetch != null && fetch.done && !fetch.network && fetch.error != null;
+        public bool isNetworkError => fetch != null && fetch.done && fetch.networkError;
+        public bool isHttpError => fetch != null && fetch.done && !fetch.networkError && fetch.error != null;
         public void Dispose() { }
 
         public UnityWebRequestAsyncOperation Send()
