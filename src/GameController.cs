@@ -113,8 +113,7 @@ public class GameController : MonoBehaviour, EventListener{
         float volume = AudioManager.instance.GetSourcesVolume();
         if (audioSource == null)
             audioSource = GetComponent<AudioSource>();
-        if (audioSource)
-            audioSource.volume = volume;
+        audioSource.volume = volume;
     }
 
 
