@@ -194,13 +194,14 @@ public class OnlineTests
         // A device whose numbers are written with a decimal comma reads the title data's dotted ones.
         var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
         (comma.NumberFormat.NumberDecimalSeparator, comma.NumberFormat.NumberGroupSeparator) = (",", " ");
+        var before = System.Globalization.CultureInfo.CurrentCulture;
         System.Globalization.CultureInfo.CurrentCulture = comma;
         using var p = new Play();
         Pf.TriggerCustomEvent("before_login");
         p.Do("wait 3");
         Pf.TriggerCustomEvent("after_login");
         p.Do("wait 0.1");
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        System.Globalization.CultureInfo.CurrentCulture = before;
         Assert.Equal(new[] { "US", "CA", "GB" }, Pf.unityAdsFirstList);
         Assert.True(Pf.isHighlyRecommentedDataAlreadyDownload);
         Assert.Equal(1, Pf.showInterval);
